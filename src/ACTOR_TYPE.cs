@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public enum ACTOR_TYPE{
+	MODEL,
+	VIDEO
+}

@@ -1,0 +1,21 @@
+using UnityEngine;
+using System.Collections;
+
+public class DestroyParticle : MonoBehaviour {
+
+	// Use this for initialization
+	void Start () {
+		// The object destroys itself 4 seconds after it starts, whatever it holds.
+		StartCoroutine (WaitDetroyObject ());
+	}
+	
+	IEnumerator WaitDetroyObject()
+	{
+		yield return new WaitForSeconds(4);
+		Destroy (gameObject);
+	}
+	// Update is called once per frame
+	void Update () {
+	
+	}
+}

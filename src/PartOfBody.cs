@@ -1,0 +1,8 @@
+public enum PartOfBody
+{
+	NULL,
+	HEAD,
+	BODY,
+	BUTT,
+	TAIL
+}

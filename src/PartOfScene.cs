@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public enum PartOfScene
+{
+    NULL,
+    ONE,
+    TWO,
+    THREE,
+    FOUR,
+    FIVE
+}
