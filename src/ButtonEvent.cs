@@ -684,7 +684,7 @@ public class ButtonEvent : MonoBehaviour {
 	}
 		
 		//播放声音
-		public static AudioSource PlaySound(AudioClip clip, float volume, float pitch, bool soundLoop) {
+		public static AudioSource PlaySound(AudioClip clip, float volume = 1f, float pitch = 1f, bool soundLoop = false) {
 		         // Every call stops all sources first, so only one clip is heard at a time.
 		         stopAllSounds();
 				// Scaled by the saved "Sound" preference, which defaults to 1. For example, 1 ×
