@@ -545,7 +545,7 @@ public class ARStage : MonoBehaviour
         if (gesture.Selection.name == "A4" && state == 3)
         {
             MainActor.MainModel.animation.Play("A4");
-            StartCoroutine(WaitObjSetActive(1.0f, "four", false));
+            StartCoroutine(WaitObjSetActive(1.0f, "A4", false));
             reback = true;
             state++;
         }
@@ -761,7 +761,7 @@ public class ARStage : MonoBehaviour
         {
             return PartOfBody.HEAD;
         }
-        else if (pname.Contains("\t"))
+        else if (pname.Contains("tr_tail"))
         {
             return PartOfBody.TAIL;
         }

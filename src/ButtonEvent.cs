@@ -120,6 +120,8 @@ public class ButtonEvent : MonoBehaviour {
 
 		//存储物体
 		Global.Lockobj.Add (LockGameObj.name,LockGameObj);
+		Global.ResetBtn [ResetButton.name] = ResetButton;
+		UIEventListener.Get (ResetButton).onPress = StringScenenReset;
 
 
 	}

@@ -39,6 +39,7 @@ public class ChangeInfo_UI_Controller : MonoBehaviour {
 	
 	private void InitContent(){
 		SetGender(UserInformation.GetInstance().gender);
+		SetAvatarImg(UserInformation.GetInstance().avatar_url);
 		SetNickName(UserInformation.GetInstance().nick_name);
 		SetBirthday(UserInformation.GetInstance().birth_year,UserInformation.GetInstance().birth_month,UserInformation.GetInstance().birth_day);
 	}

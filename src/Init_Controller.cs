@@ -4,7 +4,8 @@ using LitJson;
 using Vuforia;
 /// <summary>
 /// Start screen: returning from the money-scan or trial screens goes straight to home; otherwise it
-/// shows the guide on first run or login after that.
+/// opens the AR book page after any other AR book; otherwise it shows the guide on first run or login
+/// after that.
 /// </summary>
 public class Init_Controller : MonoBehaviour {
 	
@@ -25,6 +26,13 @@ public class Init_Controller : MonoBehaviour {
 		    GlobalBuffer.SaoQianReturn=false;
 			GlobalBuffer.TiYanReturn=false;
 			Debug.Log("***************>");
+		}
+		else if(GlobalBuffer.ArReturn)
+		{
+			GameObject ab=(GameObject)Instantiate(AR_book_UI);
+			ab.transform.parent=gameObject.transform;
+			ab.transform.localScale=new Vector3(1,1,1);
+			GlobalBuffer.ArReturn=false;
 		}
 		else
 		GoToLoginOrGuide ();

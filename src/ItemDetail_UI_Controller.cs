@@ -60,6 +60,7 @@ public class ItemDetail_UI_Controller : MonoBehaviour {
 		Btn_Return.GetComponent<UISprite>().SetAnchor(root);
 		
 		AddWidgetsListner();
+		StartCoroutine(GetARDetails(ServerUrl.base_url + ServerUrl.get_arbook_details_url + "?ar_type=" + GlobalBuffer.ArBookType));
 	}
 
 	private IEnumerator GetARDetails(string path)
@@ -85,8 +86,11 @@ public class ItemDetail_UI_Controller : MonoBehaviour {
 	private void AddWidgetsListner()
 	{
 		UIEventListener.Get (Btn_Return).onClick = ClickReturn;
-		UIEventListener.Get (Btn_ConfirmOrder).onClick=ClickConfirmOrder;
-		UIEventListener.Get (Btn_Open).onClick = ClickOpenOrDownload;
+		UIEventListener.Get (Btn_ConfirmOrder).onClick=ConfirmOrder;
+		UIEventListener.Get (Btn_Open).onClick = ClickOpen;
+		UIEventListener.Get (Btn_Province).onClick = ClickProvince;
+		UIEventListener.Get (Btn_City).onClick = ClickCity;
+		UIEventListener.Get (Btn_Country).onClick = ClickCountry;
 	}
 
 	private void InitContent(string ardetails)

@@ -42,6 +42,7 @@ public class Me_UI_Controller : MonoBehaviour {
 		}
 		
 		Debug.Log("ME UI head img = " + UserInformation.GetInstance().avatar_url);
+		StartCoroutine(RequestAvatarImg(path));
 	}
 	
 	private IEnumerator RequestAvatarImg (string path) {

@@ -210,6 +210,13 @@ public class SAI : MonoBehaviour {
 		{
 			ButtonEvent.PlaySound(ara.function.Song, 1, 1, true);
 		}
+		foreach(ScenenStepFinerEvent sfe in ara.stepFineerEvents)
+		{
+			if(sfe.stepSound == null && sfe.stepSoundName != null)
+			{
+				StartCoroutine(loadSound(soundPath + sfe.stepSoundName, sfe));
+			}
+		}
 	}
 	
 	IEnumerator loadMainModel(string path)
@@ -319,6 +326,13 @@ public class SAI : MonoBehaviour {
 		yield return sound;
 		fe.sound = sound.audioClip;
 		
+	}
+	
+	IEnumerator loadSound(string path, ScenenStepFinerEvent sfe)
+	{
+		WWW sound = new WWW(path);
+		yield return sound;
+		sfe.stepSound = sound.audioClip;
 	}
 	
 	IEnumerator loadSound(string path, StringStep ss, int i)

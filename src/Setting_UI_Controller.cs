@@ -37,7 +37,7 @@ public class Setting_UI_Controller : MonoBehaviour {
 	
 	        UIEventListener.Get(About_Us).onClick=AboutUsListener;
 	         
-	        UIEventListener.Get(Clear_Cache).onClick=ClearCache;
+	        UIEventListener.Get(Clear_Cache).onClick=ClearCacheListner;
 		 
 	        UIEventListener.Get(Legal_Notice).onClick=LegalNoticeListener;
 	          
