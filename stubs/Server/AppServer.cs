@@ -233,7 +233,7 @@ public class AppServer
 		User u = FindByName(name);
 		if (u == null)
 		{
-			u = new User { user_id = (state.next_id++).ToString(), user_name = name, user_password = "", user_head_img = S(f, "user_head_img") };
+			u = new User { user_id = (state.next_id++).ToString(), user_name = name, user_password = "", user_nickname = S(f, "user_nickname"), user_head_img = S(f, "user_head_img") };
 			state.users.Add(u);
 			Save();
 		}
