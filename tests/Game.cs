@@ -37,6 +37,7 @@ public static class Game
 	{
 		output = new StringWriter();
 		Console.SetOut(output);
+		Console.SetError(output);
 		Player.Start(Data);
 		Player.Wait(0.04f);
 	}
