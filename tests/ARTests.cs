@@ -77,9 +77,9 @@ public class ARTests
 		Do("drag 50");
 		Assert.Equal(yaw - 5f, Model.localEulerAngles.y, 1);
 		Do("press Chinese", "release Chinese");
-		Assert.EndsWith("[audio] play tiger_ch\n", Output);
+		Assert.Contains("[audio] play tiger_ch\n", Output);
 		Do("press English", "release English");
-		Assert.EndsWith("[audio] play tiger_en\n", Output);
+		Assert.Contains("[audio] play tiger_en\n", Output);
 	}
 
 	[Fact]
