@@ -45,7 +45,7 @@ public class LoadingTests
 			Until(() => Engine.CurrentScene == "ARTarget");
 		}
 		finally { Player.Server.Start(); }
-		Do("key escape", "wait 0.1", "click SaoQian", "wait 0.04", "key escape", "wait 0.04");
+		Do("key escape", "wait 0.1", "click SaoQian", "key escape", "wait 0.04");
 		Assert.Equal("UIScene", Engine.CurrentScene);
 		Do("wait 0.04");
 		Assert.NotNull(Obj("HomePage(Clone)"));
