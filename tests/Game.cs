@@ -16,7 +16,10 @@ public static class Game
 	/// <summary>A first start on an empty phone, as a new process would have it.</summary>
 	public static void Fresh()
 	{
-		if (Directory.Exists(Data)) Directory.Delete(Data, true);
+		// A download thread of the test before may still be writing there.
+		for (int i = 0; Directory.Exists(Data); i++)
+			try { Directory.Delete(Data, true); }
+			catch (IOException) { if (i == 20) throw; System.Threading.Thread.Sleep(100); }
 		GlobalBuffer.Checked_Version = GlobalBuffer.SaoQianReturn = GlobalBuffer.TiYanReturn = GlobalBuffer.ArReturn = false;
 		GlobalBuffer.HasCheckedTuSeShuVersion = GlobalBuffer.HasChecked3DAnimalVersion = GlobalBuffer.HasChecked3DDinosaurVersion = false;
 		GlobalBuffer.Version_Code = 6;
@@ -39,7 +42,6 @@ public static class Game
 		Console.SetOut(output);
 		Console.SetError(output);
 		Player.Start(Data);
-		Player.Wait(0.04f);
 	}
 
 	public static void Do(params string[] commands) { foreach (string c in commands) Player.Command(c); }
@@ -48,10 +50,12 @@ public static class Game
 	public static T Get<T>(string name) where T : class { return Obj(name).GetComponent<T>(); }
 	public static string Label(string name) { return Get<UILabel>(name).text; }
 
-	/// <summary>Runs frames until the condition holds, for at most that many seconds of game time.</summary>
+	/// <summary>Runs frames until the condition holds, for at most that many seconds of game time (and
+	/// at least 20 s of real time, for downloads on a busy machine).</summary>
 	public static void Until(Func<bool> condition, float seconds = 15)
 	{
-		for (float t = 0; t < seconds && !condition(); t += 0.1f) Player.Wait(0.1f);
+		var clock = System.Diagnostics.Stopwatch.StartNew();
+		for (float t = 0; (t < seconds || clock.Elapsed.TotalSeconds < 20) && !condition(); t += 0.1f) Player.Wait(0.1f);
 		Assert.True(condition(), "the game did not get there in " + seconds + " s; it printed:\n" + Output);
 		Player.Wait(0.04f);
 	}

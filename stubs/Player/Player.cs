@@ -42,6 +42,7 @@ public static class Player
 		Scenes.Register();
 		Engine.Reset();
 		Engine.LoadScene("UIScene");
+		Wait(0.1f);
 	}
 
 	public static void Quit() { PlayerPrefs.Save(); }
