@@ -42,7 +42,6 @@ public class DataSet
 	public enum StorageType { STORAGE_APP, STORAGE_APPRESOURCE, STORAGE_ABSOLUTE }
 	readonly List<string> targets = new List<string>();
 	internal List<TrackableBehaviour> behaviours = new List<TrackableBehaviour>();
-	public string Path { get; private set; }
 
 	/// <summary>Reads the names of the data set's ImageTarget elements.</summary>
 	public bool Load(string path, StorageType storageType)
@@ -50,7 +49,6 @@ public class DataSet
 		var doc = new XmlDocument { XmlResolver = null };
 		try { doc.Load(path); }
 		catch (System.Exception e) { Debug.LogError("DataSet.Load: " + e.Message); return false; }
-		Path = path;
 		targets.Clear();
 		foreach (XmlElement e in doc.GetElementsByTagName("ImageTarget")) targets.Add(e.GetAttribute("name"));
 		return true;
@@ -104,9 +102,8 @@ public class CameraDevice
 
 public static class QCARRuntimeUtilities
 {
-	/// <summary>Whether the SDK reports itself enabled; on the phone it is.</summary>
-	public static bool Enabled = true;
-	public static bool IsQCAREnabled() { return Enabled; }
+	/// <summary>On the phone the SDK reports itself enabled.</summary>
+	public static bool IsQCAREnabled() { return true; }
 }
 
 public class AndroidUnityPlayer { }
