@@ -16,7 +16,7 @@ public class UIWidget : MonoBehaviour
 }
 
 public class UILabel : UIWidget { public string text = ""; }
-public class UISprite : UIWidget { public string spriteName = ""; }
+public class UISprite : UIWidget { }
 public class UITexture : UIWidget { public Texture mainTexture; }
 public class UIInput : MonoBehaviour { public string value = ""; }
 public class UIToggle : MonoBehaviour { public bool value; }

@@ -26,7 +26,6 @@ namespace UnityEngine
 		static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
 		static readonly List<AsyncOperation> pending = new List<AsyncOperation>();
 		static readonly Dictionary<string, MethodInfo[]> methods = new Dictionary<string, MethodInfo[]>();
-		public static event Action Ticked;
 
 		class InvokeEntry { public MonoBehaviour owner; public string method; public float next, rate; }
 
@@ -67,7 +66,7 @@ namespace UnityEngine
 				if (b.destroyed) continue;
 				bool active = b.gameObject.activeInHierarchy;
 				if (active && !b.awoken) { b.awoken = true; Call(b, "Awake", null); }
-				bool should = active && b.enabledValue && !b.destroyed;
+				bool should = active && b.enabledValue;
 				if (should && !b.running) { b.running = true; Call(b, "OnEnable", null); }
 				else if (!should && b.running) { b.running = false; Call(b, "OnDisable", null); }
 				if (!active) StopCoroutines(b as MonoBehaviour);
@@ -208,7 +207,6 @@ namespace UnityEngine
 			foreach (GameObject g in LiveObjects())
 				if (g.activeInHierarchy)
 					foreach (Component c in g.components) if (c is ITicking) ((ITicking)c).Tick(DeltaTime);
-			if (Ticked != null) Ticked();
 			now += DeltaTime;
 			while (destroyQueue.Count > 0)
 			{

@@ -107,7 +107,6 @@ namespace UnityEngine
 		}
 
 		public T GetComponent<T>() where T : class { return components.OfType<T>().FirstOrDefault(); }
-		public Component GetComponent(Type type) { return components.FirstOrDefault(type.IsInstanceOfType); }
 		public T[] GetComponents<T>() where T : class { return components.OfType<T>().ToArray(); }
 		public T GetComponentInChildren<T>() where T : class { return transform.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : class { return transform.GetComponentsInChildren<T>(includeInactive); }
@@ -139,7 +138,6 @@ namespace UnityEngine
 		public Animation animation { get { return gameObjectRef.animation; } }
 		public Rigidbody rigidbody { get { return gameObjectRef.rigidbody; } }
 		public T GetComponent<T>() where T : class { return gameObjectRef.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return gameObjectRef.GetComponent(type); }
 		public T[] GetComponents<T>() where T : class { return gameObjectRef.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() where T : class
 		{
