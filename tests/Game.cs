@@ -78,9 +78,15 @@ public static class Game
 	{
 		Fresh();
 		string name = Account();
-		Do("press Third_Guide", "type Input_UserName " + name, "type Input_Password secret1", "click Bn_JaltaVia_Login");
-		Until(() => Obj("HomePage(Clone)") != null);
+		LogIn(name, "HomePage(Clone)");
 		return name;
+	}
+
+	/// <summary>Past the guide, that account logged in from the login page, until the screen opens.</summary>
+	public static void LogIn(string name, string screen)
+	{
+		Do("press Third_Guide", "type Input_UserName " + name, "type Input_Password secret1", "click Bn_JaltaVia_Login");
+		Until(() => Obj(screen) != null);
 	}
 
 	/// <summary>In the AR scene of that book, its cards known to the tracker.</summary>

@@ -48,8 +48,7 @@ public class MenuTests
 	{
 		Fresh();
 		string name = Account(complete: false);
-		Do("press Third_Guide", "type Input_UserName " + name, "type Input_Password secret1", "click Bn_JaltaVia_Login");
-		Until(() => Obj("PerfectInfo(Clone)") != null);
+		LogIn(name, "PerfectInfo(Clone)");
 	}
 
 	[Fact]
@@ -91,8 +90,7 @@ public class MenuTests
 	{
 		Fresh();
 		string name = Account(complete: false);
-		Do("press Third_Guide", "type Input_UserName " + name, "type Input_Password secret1", "click Bn_JaltaVia_Login");
-		Until(() => Obj("PerfectInfo(Clone)") != null);
+		LogIn(name, "PerfectInfo(Clone)");
 		Do("click Btn_Save");
 		Assert.Contains("[toast] 宝宝昵称忘写了！", Output);
 		Do("type Input_NickName Mimi", "click Btn_Save");
@@ -113,8 +111,7 @@ public class MenuTests
 	{
 		Fresh();
 		string name = Account(complete: false);
-		Do("press Third_Guide", "type Input_UserName " + name, "type Input_Password secret1", "click Bn_JaltaVia_Login");
-		Until(() => Obj("PerfectInfo(Clone)") != null);
+		LogIn(name, "PerfectInfo(Clone)");
 		Do("click Btn_Return");
 		Assert.NotNull(Obj("Login(Clone)"));
 		Assert.False(PlayerPrefs.HasKey("login_type"));
