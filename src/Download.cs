@@ -497,7 +497,7 @@ public class Download {
 			}
 			catch (Exception e)
 			{
-				if (!(e is ThreadAbortException)) //忽略取消下载导致的错误
+				if (!(e is ThreadAbortException || e.InnerException is ThreadAbortException)) //忽略取消下载导致的错误
 				{
 					OnException(e);
 				}

@@ -1,6 +1,9 @@
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 using static Game;
@@ -9,6 +12,7 @@ using static Game;
 public class LoadingTests
 {
 	static string DataRoot { get { return AndroidSide.StoragePath + "/AIBUSHISHU/AiBuShiShu/Data/"; } }
+	static Download[] Files() { return (Download[])typeof(UpdateThread).GetField("dfiles", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Get<UpdateThread>("Loading")); }
 
 	[Fact]
 	public void ABookIsDownloadedRecordedUnpackedAndOpenedAndNotFetchedTwice()
@@ -28,8 +32,7 @@ public class LoadingTests
 			.Select(c => SQLiteKit.stringQuery("downloadfiles", c, "where fname='SaoQian.zip'"))));
 
 		Do("key escape", "wait 0.1", "click SaoQian", "wait 0.1");
-		var files = (Download[])typeof(UpdateThread).GetField("dfiles", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Get<UpdateThread>("Loading"));
-		Assert.Null(files.Single());
+		Assert.Null(Files().Single());
 		Until(() => Engine.CurrentScene == "ARTarget");
 	}
 
@@ -49,6 +52,31 @@ public class LoadingTests
 		Assert.Equal("UIScene", Engine.CurrentScene);
 		Do("wait 0.04");
 		Assert.NotNull(Obj("HomePage(Clone)"));
+	}
+
+	[Fact]
+	public void EscapeWhileABookIsDownloadingReturnsToTheMenus()
+	{
+		Home();
+		Do("click TrailEdition", "wait 0.04", "click Btn_OpenTrailEdition");
+		Download book = null;
+		for (int i = 0; i < 100 && book == null; i++) { Player.Wait(Engine.DeltaTime); book = (Files() ?? new Download[1])[0]; }
+		// Once connected, the book's blocks go to a host that takes the request and never answers, so
+		// the download is under way when Escape comes.
+		var silent = new TcpListener(IPAddress.Loopback, 0);
+		silent.Start();
+		book.Connected += (d, f, t) => d.Url = "http://" + silent.LocalEndpoint + "/TiYan.zip";
+		try
+		{
+			Until(() => silent.Pending());
+			Thread.Sleep(200);
+			Assert.True(book.isStarted && !book.finish && book.FinishedLength == 0);
+			var escape = new Thread(() => Do("key escape", "wait 0.1")) { IsBackground = true };
+			escape.Start();
+			Assert.True(escape.Join(10000), "Escape hung the player; it printed:\n" + Output);
+		}
+		finally { silent.Stop(); }
+		Until(() => Obj("ARBookPage(Clone)") != null);
 	}
 
 	[Fact]
