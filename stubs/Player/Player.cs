@@ -7,6 +7,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
 using UnityEngine;
@@ -15,12 +16,27 @@ public static class Player
 {
 	public static AppServer Server;
 
+	static bool parked;
+	[DllImport("libc")] static extern void _exit(int status);
+
 	public static int Main(string[] args)
 	{
+		// Like the Unity player, log an exception from a script's own thread and go on: that thread
+		// waits for good instead of ending the program.
+		Thread main = Thread.CurrentThread;
+		AppDomain.CurrentDomain.UnhandledException += (s, e) =>
+		{
+			Debug.LogError(e.ExceptionObject);
+			if (Thread.CurrentThread == main) return;
+			parked = true;
+			Thread.Sleep(Timeout.Infinite);
+		};
 		Start(args.Length > 0 ? args[0] : "playerdata");
 		string line;
 		while ((line = Console.ReadLine()) != null && line.Trim() != "quit") Command(line);
 		Quit();
+		// The runtime's own end would wait for a parked thread for good.
+		if (parked) _exit(0);
 		return 0;
 	}
 
