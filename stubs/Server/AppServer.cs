@@ -1,8 +1,9 @@
 // Small working replacement for the app's web server and the download hosts it names
 // (downloads.example, www.bookstore.example), over HttpListener on this machine. It keeps what it is
-// told (users, profiles, uploads, click statistics, orders) in a file of its folder and answers from
-// it. The books are the folders under content/books, sent as zips; pictures and packages are blank
-// placeholders made on request. Requests for other hosts arrive through it as their HTTP proxy.
+// told (users, profiles, uploads, click statistics, orders), its port and the app version it offers
+// in a file of its folder and answers from it. The books are the folders under content/books, sent
+// as zips; pictures and packages are blank placeholders made on request. Requests for other hosts
+// arrive through it as their HTTP proxy.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -28,15 +29,15 @@ public class AppServer
 	public class Order { public string ar_type, user_info; }
 	public class State
 	{
-		public int next_id = 1000;
+		public int next_id = 1000, port;
+		/// <summary>The newest app version the server offers.</summary>
+		public int version_code = 7;
+		public string version_name = "2.3.0", version_info = "新增AR图书@修复已知问题";
 		public List<User> users = new List<User>();
 		public List<Click> clicks = new List<Click>();
 		public List<Order> orders = new List<Order>();
 	}
 
-	/// <summary>The newest app version the server offers.</summary>
-	public int LatestVersionCode = 7;
-	public string LatestVersionName = "2.3.0", LatestVersionInfo = "新增AR图书@修复已知问题";
 	public static readonly Dictionary<string, string> CompanionVersions = new Dictionary<string, string>
 	{
 		{ "zmqn/tuseshu.jsp", "1.0.2" }, { "zmqn/konglong_update01.jsp", "1.1.0" }, { "zmqn/dongwu/dongwu.jsp", "1.0.5" },
@@ -76,21 +77,30 @@ public class AppServer
 		state = File.Exists(file) ? JsonMapper.ToObject<State>(File.ReadAllText(file)) : new State();
 	}
 
-	/// <summary>Listens on a free port (or the one it had) of this machine.</summary>
+	/// <summary>Listens on the port it had (kept in its state), or on a free one of this machine when
+	/// it had none or that one is taken.</summary>
 	public void Start()
 	{
-		if (Port == 0)
+		if (Port == 0) Port = state.port;
+		try { Listen(); }
+		catch (Exception)
 		{
 			var probe = new TcpListener(IPAddress.Loopback, 0);
 			probe.Start();
 			Port = ((IPEndPoint)probe.LocalEndpoint).Port;
 			probe.Stop();
+			Listen();
 		}
+		if (state.port != Port) { state.port = Port; Save(); }
+		HttpListener l = listener;
+		new Thread(() => Serve(l)) { IsBackground = true }.Start();
+	}
+
+	void Listen()
+	{
 		listener = new HttpListener();
 		listener.Prefixes.Add("http://*:" + Port + "/");
 		listener.Start();
-		HttpListener l = listener;
-		new Thread(() => Serve(l)) { IsBackground = true }.Start();
 	}
 
 	public void Stop() { if (listener != null) { listener.Close(); listener = null; } }
@@ -179,8 +189,8 @@ public class AppServer
 			case "userinfo/addshareImg.jsp": return Upload(f, true);
 			case "app/update_version.jsp":
 				int code;
-				if (!int.TryParse(S(f, "version_code"), out code) || code >= LatestVersionCode) return Json("update", "f");
-				return Json("update", "t", "version_name", LatestVersionName, "version_info", LatestVersionInfo);
+				if (!int.TryParse(S(f, "version_code"), out code) || code >= state.version_code) return Json("update", "f");
+				return Json("update", "t", "version_name", state.version_name, "version_info", state.version_info);
 			case "zmqn/tongji.jsp":
 				state.clicks.Add(new Click { user_id = S(f, "user_id"), user_name = S(f, "user_name"), classify_id = S(f, "classify_id"), classify_name = S(f, "classify_name"), user_time = S(f, "user_time") });
 				Save();
