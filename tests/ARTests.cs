@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 using static Game;
@@ -212,18 +213,14 @@ public class ARTests
 	{
 		Book("4", "ZhongBanDown", "b3");
 		Found("b3");
-		Transform cam = Obj("ARCamera").transform;
-		cam.localPosition = new Vector3(5, 0, 0);
-		Do("wait 0.1");
-		cam.localRotation = Quaternion.Euler(0, 30, 0);
-		Do("wait 0.04");
+		Do("camera 5 0 0 0", "wait 0.1", "camera 5 0 0 30", "wait 0.04");
 		float turned = Obj("tiangong1hao002").transform.localEulerAngles.y;
 		Assert.Equal(93.2f, turned, 0);
 		foreach (string piece in new[] { "one", "two", "three", "four" }) Do("collide tiangong1hao002 " + piece + " enter");
 		Assert.False(Check.ok);
-		cam.localRotation = Quaternion.Euler(0, 60, 0);
-		Do("wait 0.04");
+		Do("camera 5 0 0 60", "wait 0.04");
 		Assert.Equal(turned, Obj("tiangong1hao002").transform.localEulerAngles.y, 1);
+		Assert.Single(Regex.Matches(Output, @"\[audio\] play success\n"));
 	}
 
 	[Fact]

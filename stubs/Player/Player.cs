@@ -115,6 +115,15 @@ public static class Player
 				foreach (ContinuousGesturePhase phase in new[] { ContinuousGesturePhase.Started, ContinuousGesturePhase.Updated, ContinuousGesturePhase.Ended })
 					SendToStage("OnDrag", new DragGesture { Phase = phase, DeltaMove = new Vector2(float.Parse(w[1], CultureInfo.InvariantCulture), 0) });
 				break;
+			case "camera":
+				float[] v = w.Skip(1).Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray();
+				if ((go = GameObject.FindGameObjectWithTag("arcamera")) == null) Console.WriteLine("[player] no AR camera");
+				else
+				{
+					go.transform.localPosition = new Vector3(v[0], v[1], v[2]);
+					go.transform.localRotation = Quaternion.Euler(0, v[3], 0);
+				}
+				break;
 			case "collide":
 				GameObject other = Live(w[2]);
 				if ((go = Live(w[1])) != null && other != null)
@@ -165,6 +174,7 @@ public static class Player
 			Animation anim = go.GetComponent<Animation>();
 			if (anim != null && anim.isPlaying) sb.Append(" playing=").Append(string.Join(",", anim.states.Where(s => s.playing).Select(s => s.name).ToArray()));
 			if (go.transform.localPosition != Vector3.zero) sb.Append(" pos=").Append(go.transform.localPosition);
+			if (go.transform.localEulerAngles != Vector3.zero) sb.Append(" rot=").Append(go.transform.localEulerAngles);
 			if (go.transform.localScale != Vector3.one) sb.Append(" scale=").Append(go.transform.localScale);
 			sb.AppendLine();
 		}

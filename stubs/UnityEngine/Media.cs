@@ -9,6 +9,8 @@
 //   anim:CLIP=SECONDS,CLIP=SECONDS   an Animation with those clips (the first is its default)
 //   particle | emitter | rigidbody (kinematic, no gravity) | collider | renderer | audio
 //   script:ClassName                 a project behaviour added by its class name
+//   clip:FIELD=FILE                  that field of the object's behaviours set to the sound FILE
+//                                    beside the bundle
 // Lines starting with '#' are comments.
 using System;
 using System.Collections.Generic;
@@ -170,7 +172,7 @@ namespace UnityEngine
 		public Object mainAsset;
 
 		/// <summary>Builds the model that the bundle's text describes, as a prefab.</summary>
-		internal AssetBundle(byte[] bytes)
+		internal AssetBundle(byte[] bytes, string url)
 		{
 			bool was = Engine.PrefabMode;
 			Engine.PrefabMode = true;
@@ -187,12 +189,12 @@ namespace UnityEngine
 					if (slash >= 0) go.transform.parent = made[path.Substring(0, slash)].transform;
 					else if (mainAsset == null) mainAsset = go;
 					made[path] = go;
-					foreach (string c in parts.Skip(1)) AddPart(go, c);
+					foreach (string c in parts.Skip(1)) AddPart(go, c, url.Substring(0, url.LastIndexOf('/') + 1));
 				}
 			}
 			finally { Engine.PrefabMode = was; }
 		}
-		static void AddPart(GameObject go, string part)
+		static void AddPart(GameObject go, string part, string folder)
 		{
 			if (part == "inactive") go.SetActive(false);
 			else if (part == "particle") go.AddComponent<ParticleSystem>();
@@ -202,6 +204,13 @@ namespace UnityEngine
 			else if (part == "renderer") go.AddComponent<MeshRenderer>();
 			else if (part == "audio") go.AddComponent<AudioSource>();
 			else if (part.StartsWith("script:")) go.AddComponent(part.Substring(7));
+			else if (part.StartsWith("clip:"))
+			{
+				string[] kv = part.Substring(5).Split('=');
+				AudioClip clip = new WWW(folder + kv[1]).audioClip;
+				foreach (Component c in go.components)
+					if (c.GetType().GetField(kv[0]) != null) c.GetType().GetField(kv[0]).SetValue(c, clip);
+			}
 			else if (part.StartsWith("anim:"))
 			{
 				Animation a = go.AddComponent<Animation>();

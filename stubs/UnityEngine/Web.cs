@@ -104,7 +104,7 @@ namespace UnityEngine
 				return new AudioClip { name = Path.GetFileNameWithoutExtension(url), length = bytes.Length / 16000f };
 			}
 		}
-		public AssetBundle assetBundle { get { if (bundle == null && error == null) bundle = new AssetBundle(bytes); return bundle; } }
+		public AssetBundle assetBundle { get { if (bundle == null && error == null) bundle = new AssetBundle(bytes, url); return bundle; } }
 		public void Dispose() { }
 	}
 
