@@ -231,6 +231,7 @@ public class ComponentTests
 		if (Directory.Exists(dir)) Directory.Delete(dir, true);
 		Directory.CreateDirectory(dir);
 		string archive = ZipWith(dir, "cards.rar", "cards/", "cards/c.txt");
+		object registered = Registry.GetValue(@"HKEY_LOCAL_MACHINE\" + key, "", null);
 		Registry.LocalMachine.DeleteSubKeyTree(key, false);
 		Assert.False(UnZip.CheckInstall());
 		Assert.Throws<System.NullReferenceException>(() => UnZip.unCompressRAR(dir, "cards.rar", dir + "/out"));
@@ -242,6 +243,11 @@ public class ComponentTests
 			Assert.Equal(dir + "/out", UnZip.unCompressRAR(dir, "cards.rar", dir + "/out"));
 			Assert.Equal("in cards/c.txt", File.ReadAllText(dir + "/out/cards/c.txt"));
 		}
-		finally { Registry.LocalMachine.DeleteSubKeyTree(key, false); }
+		finally
+		{
+			// The machine's own registration, as the README asks for, is put back.
+			Registry.LocalMachine.DeleteSubKeyTree(key, false);
+			if (registered != null) Registry.SetValue(@"HKEY_LOCAL_MACHINE\" + key, "", registered);
+		}
 	}
 }
