@@ -176,6 +176,7 @@ namespace UnityEngine
 		{
 			bool was = Engine.PrefabMode;
 			Engine.PrefabMode = true;
+			string folder = url.Substring(0, url.LastIndexOf('/') + 1);
 			try
 			{
 				var made = new Dictionary<string, GameObject>();
@@ -189,7 +190,7 @@ namespace UnityEngine
 					if (slash >= 0) go.transform.parent = made[path.Substring(0, slash)].transform;
 					else if (mainAsset == null) mainAsset = go;
 					made[path] = go;
-					foreach (string c in parts.Skip(1)) AddPart(go, c, url.Substring(0, url.LastIndexOf('/') + 1));
+					foreach (string c in parts.Skip(1)) AddPart(go, c, folder);
 				}
 			}
 			finally { Engine.PrefabMode = was; }
@@ -209,7 +210,10 @@ namespace UnityEngine
 				string[] kv = part.Substring(5).Split('=');
 				AudioClip clip = new WWW(folder + kv[1]).audioClip;
 				foreach (Component c in go.components)
-					if (c.GetType().GetField(kv[0]) != null) c.GetType().GetField(kv[0]).SetValue(c, clip);
+				{
+					System.Reflection.FieldInfo field = c.GetType().GetField(kv[0]);
+					if (field != null) field.SetValue(c, clip);
+				}
 			}
 			else if (part.StartsWith("anim:"))
 			{
