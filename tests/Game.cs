@@ -11,7 +11,9 @@ public static class Game
 {
 	public static readonly string Data = Path.Combine(Path.GetTempPath(), "arbook-tests");
 	static StringWriter output = new StringWriter();
-	public static string Output { get { return output.ToString(); } }
+	// Download and server threads print too: they write through this, and reading takes its lock.
+	static TextWriter writer = TextWriter.Synchronized(output);
+	public static string Output { get { lock (writer) return output.ToString(); } }
 
 	/// <summary>A first start on an empty phone, as a new process would have it.</summary>
 	public static void Fresh()
@@ -39,8 +41,9 @@ public static class Game
 	public static void Restart()
 	{
 		output = new StringWriter();
-		Console.SetOut(output);
-		Console.SetError(output);
+		writer = TextWriter.Synchronized(output);
+		Console.SetOut(writer);
+		Console.SetError(writer);
 		Player.Start(Data);
 	}
 
