@@ -174,6 +174,7 @@ public class Download {
 		bool isFinished = true;
 		lock (thDownloads)
 		{
+			thDownloads[Array.IndexOf(thDownloads, Thread.CurrentThread)] = null;
 			foreach (Thread th in thDownloads)
 			{
 				if (null == th) continue;
@@ -220,6 +221,7 @@ public class Download {
 			catch(Exception e)
 			{
 				UnityEngine.Debug.LogError(e);
+				OnException(e);
 			}
 		}
 		
@@ -304,6 +306,7 @@ public class Download {
 		}
 		
 		isStarted = false;
+		thConnection = null;
 		Start();
 	}
 	
@@ -315,7 +318,7 @@ public class Download {
 			{
 				foreach(Thread th in thDownloads)
 				{
-					if (th != Thread.CurrentThread)
+					if (null != th && th != Thread.CurrentThread)
 					{
 						th.Abort();
 						th.Join();
@@ -479,7 +482,7 @@ public class Download {
 							fileStream.Write(btArray, 0, contentSize);
 						}
 						 
-						UpdateConfigFile(downloadList[start].ToString());
+						if (blockstart + contentSize > blockend) UpdateConfigFile(downloadList[start].ToString());
 						
 						downSizeTemp += contentSize;
 						blockstart += contentSize;
@@ -490,8 +493,13 @@ public class Download {
 					catch(Exception e)
 					{
 						UnityEngine.Debug.LogError("DownloadBlockERR:"+e);
+						throw;
 					}
 				} while (contentSize > 0);
+				if (blockstart <= blockend)
+				{
+					throw new IOException("连接在块结束前断开");
+				}
 				
 				hwrsD.Close();
 			}
@@ -500,6 +508,7 @@ public class Download {
 				if (!(e is ThreadAbortException || e.InnerException is ThreadAbortException)) //忽略取消下载导致的错误
 				{
 					OnException(e);
+					return;
 				}
 			}
 			finally
@@ -566,7 +575,7 @@ public class Download {
 				}
 				else
 				{
-					sw.WriteLine((i * fileStreamlength)+","+((i + 1)*fileStreamlength)+",0");
+					sw.WriteLine((i * fileStreamlength)+","+((i + 1)*fileStreamlength - 1)+",0");
 				}
 			}
 		}

@@ -35,12 +35,18 @@ public class MyDataAccess:MonoBehaviour
         // Any values in it must already be escaped.
         string sqlQuery = "Select " + itemToSelect + " from '" + tableName + "' " + condition;
         SQLiteQuery query = new SQLiteQuery(db, sqlQuery);
-        while (query.Step())
+        try
         {
-            // The value is read by column name, so itemToSelect must name one column.
-            ret.Add(query.GetString(itemToSelect));
+            while (query.Step())
+            {
+                // The value is read by column name, so itemToSelect must name one column.
+                ret.Add(query.GetString(itemToSelect));
+            }
         }
-        query.Release();
+        finally
+        {
+            query.Release();
+        }
         return ret;
     }
     public void CloseDB()
@@ -50,8 +56,16 @@ public class MyDataAccess:MonoBehaviour
     {
         bool res;
         SQLiteQuery query = new SQLiteQuery(db, sqlstr);
-        res = query.Step();
-        query.Release();
+        try
+        {
+            // A write yields no row, so getting through Step is the success.
+            query.Step();
+            res = true;
+        }
+        finally
+        {
+            query.Release();
+        }
         return res;
     }
     public void OpenDB(string dataPath)

@@ -109,8 +109,9 @@ public class UnZip{
                 if (!Directory.Exists(disPath + "/" + zipEntry.Name)) {
                     Directory.CreateDirectory(disPath + "/" + zipEntry.Name);
                 }
+                inStream.Close();
             } else {
-                Stream outStream = new FileStream(disPath + "/" + zipEntry.Name, FileMode.OpenOrCreate);
+                Stream outStream = new FileStream(disPath + "/" + zipEntry.Name, FileMode.Create);
                         byte[] data = new byte[1024];
                         int size = 0;
                         while ((size = inStream.Read(data, 0, 1024)) > 0) {

@@ -127,9 +127,9 @@ public class UpdateThread : MonoBehaviour
 										UnZip.unzipFile (dfiles [currentDown].Filename, 
 										                 Global.DataSetsPath);
 										SQLiteKit.finishUnzip (downloadFiles [currentDown]);
-										StartCoroutine (LoadingSceneSync ("ARTarget"));
 									} catch (Exception e) {
-
+										Debug.LogError (e);
+										DeviceUtil.ToastMessage ("解压缩资源文件时发生错误，请稍后重新下载");
 										SQLiteKit.unFinish (downloadFiles [currentDown]);
 									}
 								} else {
@@ -152,6 +152,9 @@ public class UpdateThread : MonoBehaviour
 					}
 							}
 			else if (currentDown == downloadsCount) {
+				if (downloadsCount != 0 && isCancelEnable) {
+					StartCoroutine (LoadingSceneSync ("ARTarget"));
+				}
 				jg++;
 				if (jg == 35) {
 					jg = 0;
@@ -293,9 +296,13 @@ public class UpdateThread : MonoBehaviour
 		//wait for the response
 		yield return www;
 		if (www.error != null) {
+			DeviceUtil.ToastMessage ("无法连接到服务器，将无法自动更新，请检查您的网络设置");
+			StartCoroutine (LoadingSceneSync ("ARTarget"));
 			yield break;
 		}
 		if (string.IsNullOrEmpty (www.text)) {
+			DeviceUtil.ToastMessage ("无法连接到服务器，将无法自动更新，请检查您的网络设置");
+			StartCoroutine (LoadingSceneSync ("ARTarget"));
 			yield break;
 		}
 		JsonData jd = JsonMapper.ToObject (www.text);
@@ -376,6 +383,7 @@ public class UpdateThread : MonoBehaviour
 		Flowers.SetActive(true);
 		ProgressBar.GetComponent<UISlider> ().sliderValue = 0;
 		label.text="资源加载中,请稍后";
+		DisplayProgress = 0;
 		AsyncOpera = Application.LoadLevelAsync (scene_name);
 		AsyncOpera.allowSceneActivation = false;  
 		while (AsyncOpera.progress < 0.9f) {  
@@ -384,6 +392,7 @@ public class UpdateThread : MonoBehaviour
 				DisplayProgress += 0.01f;  
 				yield return 0;
 			}  
+			yield return 0;
 		}  
 		ActualProgress = 1f;  
 		while (ActualProgress > DisplayProgress) {  

@@ -214,7 +214,8 @@ public class ComponentTests
 	{
 		string dir = Path.Combine(Path.GetTempPath(), "unzip-test");
 		if (Directory.Exists(dir)) Directory.Delete(dir, true);
-		Directory.CreateDirectory(dir + "/out");
+		Directory.CreateDirectory(dir + "/out/top/sub");
+		File.WriteAllText(dir + "/out/top/sub/b.txt", "an earlier and longer b.txt");
 		string zip = ZipWith(dir, "book.zip", "top/", "top/a.txt", "top/sub/", "top/sub/b.txt", "../evil.txt");
 		UnZip.unzipFile(zip, dir + "/out");
 		Assert.Equal("in top/sub/b.txt", File.ReadAllText(dir + "/out/top/sub/b.txt"));
