@@ -432,7 +432,7 @@ public class ARStage : MonoBehaviour
         if (allowTouch)
         {
             fingerType = FingerType.TOUCH;
-            if (gesture.Selection != null)
+            if (gesture.Selection != null && MainActor != null)
             {
 
                 if (MainActor.interact == INTERACT.AND)
@@ -828,8 +828,11 @@ public class ARStage : MonoBehaviour
             }
             if (item.childCount > 0)
             {
-                return FindARStage(name, item);
-
+                Transform found = FindARStage(name, item);
+                if (found != this.transform)
+                {
+                    return found;
+                }
             }
 
         }

@@ -59,15 +59,17 @@ public class B1Event : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Depth-first name search that returns from the first child that has children, so later
-	/// siblings are not searched. With no match it returns this.transform.
+	/// Depth-first name search. With no match it returns this.transform.
 	/// </summary>
 	private Transform B1Find(string name,Transform trans){
 		foreach(Transform t in trans){
 			if(t.name==name){
 				return t.transform;
 			}else if(t.childCount>0){
-				return B1Find(name,t);
+				Transform found=B1Find(name,t);
+				if(found!=this.transform){
+					return found;
+				}
 			}
 		}
 		return this.transform;
@@ -189,7 +191,10 @@ public class B1Event : MonoBehaviour {
 		fs = false;
 		zhunbei = false;
 		reset = 0;
+		hj.transform.Translate (0, -updis, 0);
 		updis = 0;
+		lunch = 0;
+		pe.emit = false;
 		zbing=0;
 		ct=0;
 		pt=0;

@@ -86,15 +86,17 @@ public class B2Event : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Same search rule as in B1Event: only the first child that has children is entered, and a
-	/// miss returns this.transform.
+	/// Same search rule as in B1Event: depth-first, and a miss returns this.transform.
 	/// </summary>
 	private Transform B2Find(string name,Transform trans){
 		foreach(Transform t in trans){
 			if(t.name==name){
 				return t.transform;
 			}else if(t.childCount>0){
-				return B2Find(name,t);
+				Transform found=B2Find(name,t);
+				if(found!=this.transform){
+					return found;
+				}
 			}
 		}
 		return this.transform;
@@ -241,6 +243,7 @@ public class B2Event : MonoBehaviour {
 		tytps.Stop ();
 		rezhang.Stop ();
 		ps.Play ();
+		j2ps.Play ();
 		t1.transform.localPosition = tv1;
 		t2.transform.localPosition = tv2;
 		t3.transform.localPosition = tv3;

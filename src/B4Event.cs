@@ -64,7 +64,10 @@ public class B4Event : MonoBehaviour {
 			if(t.name==name){
 				return t.transform;
 			}else if(t.childCount>0){
-				return B4Find(name,t);
+				Transform found=B4Find(name,t);
+				if(found!=this.transform){
+					return found;
+				}
 			}
 		}
 		return this.transform;

@@ -31,9 +31,13 @@ public class SAI : MonoBehaviour {
 	            // its card is lost.
 	            if(isShowing&&!ARStage.islockScreen)
 	            {
-	                // Unload(true) also destroys the objects that were loaded from the bundle.
-	                www.assetBundle.Unload(true);
-	            	www.Dispose();
+	                // Unload(true) also destroys the objects that were loaded from the bundle. OnDisable
+	                // may have unloaded it already.
+	                if(www != null)
+	                {
+	                    www.assetBundle.Unload(true);
+	                    www.Dispose();
+	                }
 					www = null;
 					Destroy(ara.MainModel);
 					ARStage.delActorFromStage(ara);
@@ -150,12 +154,12 @@ public class SAI : MonoBehaviour {
 		}
 		
 
-		if(ara.function.Chinese)
+		if(ara.function.Chinese == null)
 		{
 			StartCoroutine(loadSound(soundPath + "Chinese.mp3", ara.function, 2));
 		}
 		
-		if(ara.function.English)
+		if(ara.function.English == null)
 		{
 			StartCoroutine(loadSound(soundPath + "English.mp3", ara.function, 3));
 		}
@@ -180,7 +184,7 @@ public class SAI : MonoBehaviour {
 		// fires is skipped.
 		StartCoroutine(WaitPlayStartVoiceover(1.5f));
         StartCoroutine(WaitPlayOneStepAC(5.5f));
-        // Needs MainModel to be loaded by then, with a direct child named "A1".
+        // Waits for MainModel if it is not loaded by then; it needs a direct child named "A1".
         StartCoroutine(WaitSetA2ObjActive(1.5f));
 	}
 	
@@ -225,6 +229,15 @@ public class SAI : MonoBehaviour {
 		// Assigned before yielding so that Update sees a load in progress.
 		www = new WWW(path);
 		yield return www;
+		// A failed load leaves the stage; the card must be found again to retry.
+		if(www.error != null)
+		{
+			www = null;
+			ara.needShow = false;
+			isFind = false;
+			ARStage.delActorFromStage(ara);
+			yield break;
+		}
 		// The bundle's mainAsset must be a GameObject.
 		ara.MainModel = (GameObject)Instantiate(www.assetBundle.mainAsset);
 		ara.MainModel.transform.parent = gameObject.transform;
@@ -446,6 +459,7 @@ public class SAI : MonoBehaviour {
 		if(www != null)
 		{
 			www.assetBundle.Unload(true);
+			www.Dispose();
 	        www = null;
 		}
 	}
@@ -453,6 +467,10 @@ public class SAI : MonoBehaviour {
 	IEnumerator WaitSetA2ObjActive(float waitTime)
     {
         yield return new WaitForSeconds(waitTime);
+        while (ara.MainModel == null)
+        {
+            yield return 0;
+        }
         ara.MainModel.transform.FindChild("A1").gameObject.SetActive(true);
     }
 	

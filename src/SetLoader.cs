@@ -38,7 +38,7 @@ public partial class SetLoader : MonoBehaviour {
 	void Update () {	
 		if(NeedLoad){
 			if(dataSet!=null){
-				LoadTrackerQueue.Clear();
+				lock(LoadTrackerQueue) LoadTrackerQueue.Clear();
 				imageTracker.DestroyAllDataSets (true);
 			}
 			// The XML is parsed on a background thread so the frame loop is not blocked while the
@@ -49,9 +49,11 @@ public partial class SetLoader : MonoBehaviour {
 			NeedLoad=false;
 		}
 		// Only one queued tracker load runs per frame, always with the path stored last in dspath.
-		if(LoadTrackerQueue.Count>0){
-			lt = LoadTrackerQueue.Dequeue();
-			lt(dspath);
+		lock(LoadTrackerQueue){
+			if(LoadTrackerQueue.Count>0){
+				lt = LoadTrackerQueue.Dequeue();
+				lt(dspath);
+			}
 		}
 	}
 	
@@ -69,8 +71,10 @@ public partial class SetLoader : MonoBehaviour {
 			loadXML(Global.DataSetsPath+dataName.ToString()+"/",dataName);
 			// dspath must be set before the delegate is queued, because Update reads it when it
 			// dequeues the entry.
-			dspath=dataPath;
-			LoadTrackerQueue.Enqueue(LoadImageTracker);
+			lock(LoadTrackerQueue){
+				dspath=dataPath;
+				LoadTrackerQueue.Enqueue(LoadImageTracker);
+			}
 			currentDataSets.Add(dataName);
 		}
 	}

@@ -82,6 +82,7 @@ public class ShotScreen_Controller : MonoBehaviour {
                 savepath = savepath + System.DateTime.Now.ToString("yyyyMMddHHmmss") + ".jpg";
                 break;
             case RuntimePlatform.IPhonePlayer:
+                savepath = Application.persistentDataPath + "/" + System.DateTime.Now.ToString("yyyyMMddHHmmss") + ".jpg";
                 break;
         }
 
@@ -116,6 +117,10 @@ public class ShotScreen_Controller : MonoBehaviour {
         {
             Debug.Log("www.text:......................" + www.text);
             HandleImageUploadResult(www.text);
+        }
+        else
+        {
+            DeviceUtil.ToastMessage("分享失败了，再试一次吧！");
         }
 	}
 

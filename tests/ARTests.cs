@@ -48,10 +48,26 @@ public class ARTests
 		Assert.True(Obj("MenuRoot").activeSelf && Obj("Walk").activeSelf && Obj("Fire").activeSelf);
 		Assert.False(Obj("Fly").activeSelf);
 		Assert.True(Obj("tr_head").GetComponent<Collider>().enabled);
+		SAI loader = Get<SAI>("tiger");
+		loader.enabled = false;
+		loader.enabled = true;
 		Do("card tiger lost", "wait 0.04");
 		Assert.Null(ARStage.MainActor);
 		Assert.Null(Obj("tiger(Clone)"));
 		Assert.False(Obj("MenuRoot").activeSelf || Obj("Walk").activeSelf);
+	}
+
+	[Fact]
+	public void AModelThatFailsToLoadLeavesTheStageTillItsCardIsFoundAgain()
+	{
+		Book("6", "TiYan", "tiger");
+		string model = Global.DataSetsPath + "TiYan/tiger/tiger.unity3d";
+		File.Move(model, model + ".away");
+		Do("card tiger found", "wait 0.1");
+		Assert.Null(ARStage.MainActor);
+		File.Move(model + ".away", model);
+		Do("card tiger lost");
+		Found("tiger");
 	}
 
 	[Fact]
@@ -119,6 +135,7 @@ public class ARTests
 	{
 		Book("1", "XiaoBanUp", "bottle");
 		Found("bottle");
+		Until(() => ARStage.MainActor.function.Chinese != null && ARStage.MainActor.function.English != null);
 		Do("wait 1.6");
 		Assert.True(Obj("A1").activeSelf);
 		Do("tap A2", "wait 0.1");
