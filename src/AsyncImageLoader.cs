@@ -52,7 +52,10 @@ public class AsyncImageLoader : MonoBehaviour
 		Debug.Log(url);
 		Texture2D image = www.texture;
 		byte[] pngData = image.EncodeToPNG();
-		File.WriteAllBytes(path+url.GetHashCode(),pngData);
+		if(www.error == null)
+		{
+			File.WriteAllBytes(path+url.GetHashCode(),pngData);
+		}
 		texture.mainTexture = image;
 		texture.gameObject.SetActive(true);
 	}

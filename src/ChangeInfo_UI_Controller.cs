@@ -254,6 +254,8 @@ public class ChangeInfo_UI_Controller : MonoBehaviour {
 			yield return www1;
 			if(www1.isDone&&www1.error==null){
 				HandleAssignIconResult(www1.text);
+			}else{
+				DeviceUtil.ToastMessage("请求服务器失败了，请再试一次吧！");
 			}
 		}
 	}

@@ -43,7 +43,7 @@ public class HomePage_UI_Controller : MonoBehaviour {
 
 	/// <summary>
 	/// Posts one click statistic; failures are only logged and never block navigation. The time
-	/// uses "hh", a 12-hour clock with no AM/PM, so 2 PM and 2 AM both send "02".
+	/// uses "HH", a 24-hour clock, so 2 PM sends "14".
 	/// </summary>
 	private IEnumerator CommitClickInfo(string classify_id,string classify_name)
 	{
@@ -53,7 +53,7 @@ public class HomePage_UI_Controller : MonoBehaviour {
 		    form.AddField("user_name",UserInformation.GetInstance().nick_name);
 		    form.AddField("classify_id",classify_id);
 		    form.AddField("classify_name",classify_name);
-		    form.AddField("user_time",DateTime.Now.ToString("yyyy/MM/dd hh:mm:ss"));
+		    form.AddField("user_time",DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss"));
 			WWW www=new WWW(ServerUrl.base_url+ServerUrl.upload_click_info,form);
 		    Debug.Log("url:..............."+ServerUrl.base_url+ServerUrl.upload_click_info);
 		    Debug.Log("form:.............."+classify_id+".................."+classify_name);

@@ -263,8 +263,8 @@ public class ItemDetail_UI_Controller : MonoBehaviour {
 			                              Buffer_City_List,
 			                              Btn_City,
 			                              "city"));
-			// This is set before the fetch ends, so if the fetch fails the next click shows the
-			// empty or stale list.
+			// This is set before the fetch ends; a failed fetch empties the list, so the next click
+			// fetches it again.
 			CurrentCitiesInProvince = curpro;
 		} else {
 			Btn_City.GetComponent<PopListButton>().AddPopupList(Buffer_City_List,out MyPopupListInstance,out labellist);
@@ -313,10 +313,12 @@ public class ItemDetail_UI_Controller : MonoBehaviour {
 			Debug.Log("count:"+dic.Count);
 			
 			// The popup opens only after the response is parsed, so the picker shows the latest
-			// list.
+			// list; a popup opened meanwhile is closed first.
+			ClosePopupList ();
 			Btn.GetComponent<PopListButton>().AddPopupList(dic,out MyPopupListInstance,out labellist);
 		} else {
 			Debug.Log ("www.error" + www.error);
+			dic.Clear ();
 			DeviceUtil.ToastMessage("服务器繁忙，再试一次吧！！");
 		}
     }

@@ -210,6 +210,10 @@ public class PerfectInfo_UI_Controller : MonoBehaviour {
 			{
 				HandleAssignIconResult(www.text);
 			}
+			else
+			{
+				DeviceUtil.ToastMessage("请求服务器失败了，请再试一次吧！");
+			}
 		}
 	}
 	

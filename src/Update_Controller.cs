@@ -143,5 +143,6 @@ public class Update_Controller : MonoBehaviour ,IDownload{
 	public void OnException (Download download, System.Exception e)
 	{
 		Debug.Log ("下载失败");
+		DeviceUtil.ToastMessage("下载失败了....");
 	}
 }//end class

@@ -21,7 +21,7 @@ public class n3DAnimal_Update_Controller : MonoBehaviour, IDownload {
     private string n3danimal_download_url = "http://downloads.example/3danimalApk/3danimal";
 	
 	
-	void Start () {
+	void OnEnable () {
 		//关闭页面后不可用
         animal_controller.DisableButtonsFunction ();
 

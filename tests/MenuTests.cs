@@ -232,6 +232,18 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void ACompanionDownloadThatFailedStartsAgainAfterItsBarIsClosed()
+	{
+		Home();
+		Do("click Animal", "wait 0.04", "click Btn_OpenOrDownload");
+		Player.Server.Stop();
+		try { Until(() => Output.Contains("[toast] 下载失败了....")); }
+		finally { Player.Server.Start(); }
+		Do("click Close", "click Btn_OpenOrDownload");
+		Until(() => Output.Contains("[install] " + AndroidSide.StoragePath + "/WELVELIA/Download/3DAnimal/3danimal1.0.5.apk"));
+	}
+
+	[Fact]
 	public void TrialPageShowsImagesAndOpensTheTrialBook()
 	{
 		Home();
@@ -265,5 +277,21 @@ public class MenuTests
 		Assert.Contains("[pay] " + UserInformation.GetInstance().user_id + " 江苏省无锡市锡山区Road 1 13800000000 graffiti_two 19.80 Wang unpaid", Output);
 		Do("click Btn_Return", "wait 0.1", "click Btn_Open", "wait 0.04");
 		Assert.Equal("XiaoBanDown", UpdateThread.LoadingDabaBaseNane);
+	}
+
+	[Fact]
+	public void ACityListThatFailedToComeIsFetchedAgain()
+	{
+		Home();
+		GlobalBuffer.ArReturn = true;
+		Restart();
+		Until(() => Obj("ARBookPage(Clone)") != null);
+		Do("click graffiti_two", "wait 0.1", "click Btn_Province", "wait 0.04", "click 00", "wait 0.04");
+		Assert.Equal("北京市", Label("Label_City"));
+		Player.Server.Stop();
+		try { Do("click Btn_Province", "wait 0.04", "click 01", "wait 0.04", "click Btn_City", "wait 0.04"); }
+		finally { Player.Server.Start(); }
+		Do("click Btn_City", "wait 0.04");
+		Assert.Equal("南京市", Obj("00").GetComponentInChildren<UILabel>().text);
 	}
 }
