@@ -253,13 +253,19 @@ public class MenuTests
 		Assert.Equal("TiYan", UpdateThread.LoadingDabaBaseNane);
 	}
 
-	[Fact]
-	public void ProductPageShowsDetailsFillsPickersAndOrdersToThePayPage()
+	/// <summary>Logged in and back from a book, on the AR book page.</summary>
+	static void ARBookPage()
 	{
 		Home();
 		GlobalBuffer.ArReturn = true;
 		Restart();
 		Until(() => Obj("ARBookPage(Clone)") != null);
+	}
+
+	[Fact]
+	public void ProductPageShowsDetailsFillsPickersAndOrdersToThePayPage()
+	{
+		ARBookPage();
 		Do("click wenhao", "click graffiti_two", "wait 0.1");
 		Assert.Contains("[toast] 尚未推出，敬请期待~", Output);
 		Assert.Equal("19.80", Label("Label_Price"));
@@ -282,10 +288,7 @@ public class MenuTests
 	[Fact]
 	public void ACityListThatFailedToComeIsFetchedAgain()
 	{
-		Home();
-		GlobalBuffer.ArReturn = true;
-		Restart();
-		Until(() => Obj("ARBookPage(Clone)") != null);
+		ARBookPage();
 		Do("click graffiti_two", "wait 0.1", "click Btn_Province", "wait 0.04", "click 00", "wait 0.04");
 		Assert.Equal("北京市", Label("Label_City"));
 		Player.Server.Stop();
