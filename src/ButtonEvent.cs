@@ -134,7 +134,7 @@ public class ButtonEvent : MonoBehaviour {
 	{
 		// The key is per book name, so the three-page manual shows once for each book until page
 		// three is dismissed.
-		if (PlayerPrefs.HasKey ("show_manual" + UpdateThread.LoadingDabaBaseNane)) 
+		if (PlayerPrefs.HasKey ("show_manual" + UpdateThread.LoadingDataBaseName)) 
 		{
 			yield break;
 		}
@@ -174,7 +174,7 @@ public class ButtonEvent : MonoBehaviour {
 	{
 		Tex_Manual_03.SetActive (false);
 		// Writing this key is what stops HandleManual from showing the manual again for this book.
-		PlayerPrefs.SetString ("show_manual"+UpdateThread.LoadingDabaBaseNane,"no");
+		PlayerPrefs.SetString ("show_manual"+UpdateThread.LoadingDataBaseName,"no");
 	}
 	
 	// Update is called once per frame

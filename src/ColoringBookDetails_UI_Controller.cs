@@ -81,9 +81,9 @@ public class ColoringBookDetails_UI_Controller : MonoBehaviour {
 		if(!GlobalBuffer.HasCheckedTuSeShuVersion||GlobalBuffer.TuSeShu_Version_Name==string.Empty){
 			//如果还没检测版本信息，则需要请求版本信息。特别规定:每次启动应用仅且检查一次
 			StartCoroutine(CheckNewVersion());
-		}else if(File.Exists(Speak.GetExtStoDir()+"/WELVELIA/Download/TuSeShu/tuseshu"+GlobalBuffer.TuSeShu_Version_Name+".apk")){
+		}else if(File.Exists(Speak.GetExternalStoragePath()+"/WELVELIA/Download/TuSeShu/tuseshu"+GlobalBuffer.TuSeShu_Version_Name+".apk")){
 			//若检测到已经下载，提示安装
-			DeviceUtil.InstallApk(Speak.GetExtStoDir()+"/WELVELIA/Download/TuSeShu/tuseshu"+GlobalBuffer.TuSeShu_Version_Name+".apk");
+			DeviceUtil.InstallApk(Speak.GetExternalStoragePath()+"/WELVELIA/Download/TuSeShu/tuseshu"+GlobalBuffer.TuSeShu_Version_Name+".apk");
 		}else{
 			Update_Progress_Bar.SetActive(true);
 		}
@@ -100,8 +100,8 @@ public class ColoringBookDetails_UI_Controller : MonoBehaviour {
 		JsonData json_result=JsonMapper.ToObject(www.text);
 		GlobalBuffer.TuSeShu_Version_Name=(string)json_result["version_name"];
 		GlobalBuffer.HasCheckedTuSeShuVersion=true;
-		if(File.Exists(Speak.GetExtStoDir()+"/WELVELIA/Download/TuSeShu/tuseshu"+GlobalBuffer.TuSeShu_Version_Name+".apk")){
-			DeviceUtil.InstallApk(Speak.GetExtStoDir()+"/WELVELIA/Download/TuSeShu/tuseshu"+GlobalBuffer.TuSeShu_Version_Name+".apk");
+		if(File.Exists(Speak.GetExternalStoragePath()+"/WELVELIA/Download/TuSeShu/tuseshu"+GlobalBuffer.TuSeShu_Version_Name+".apk")){
+			DeviceUtil.InstallApk(Speak.GetExternalStoragePath()+"/WELVELIA/Download/TuSeShu/tuseshu"+GlobalBuffer.TuSeShu_Version_Name+".apk");
 		}else{
 			Update_Progress_Bar.SetActive(true);
 			Debug.Log(".................................................................to the bottom.....");

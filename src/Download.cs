@@ -41,7 +41,7 @@ public class Download {
 	private FinishedEventHandler _finished;
 	private SpeedHandler _speed;
 	
-	private List<IDownload> downloadHander;
+	private List<IDownload> downloadHandlers;
 	
 	//下载的成员变量
 	private Thread thConnection;
@@ -60,7 +60,7 @@ public class Download {
 	//线程ID
 	private int tid;
 	
-	private int postion=1024*256;
+	private int blockSize=1024*256;
 	
 	/// <summary>
 	/// 速度数据集合
@@ -71,7 +71,7 @@ public class Download {
 	{
 		this.Url=url;
 		this.ThreadCount=1;	//默认下载线程为1
-		downloadHander = new List<IDownload>();
+		downloadHandlers = new List<IDownload>();
 	}
 	
 	//属性成员变量
@@ -132,7 +132,7 @@ public class Download {
 			_connected(this, filename, contentType);
 		}
 		
-		foreach(IDownload down in downloadHander)
+		foreach(IDownload down in downloadHandlers)
 		{
 			down.OnConnected(this);
 		}
@@ -162,7 +162,7 @@ public class Download {
 			}
 		}
 		
-		foreach(IDownload down in downloadHander)
+		foreach(IDownload down in downloadHandlers)
 		{
 			down.OnProgress(this);
 		}
@@ -210,7 +210,7 @@ public class Download {
 					_finished(this);
 				}
 				
-				foreach(IDownload down in downloadHander)
+				foreach(IDownload down in downloadHandlers)
 				{
 					down.OnFinished(this);
 				}
@@ -235,7 +235,7 @@ public class Download {
 			_exception(this, e);
 		}
 		
-		foreach(IDownload down in downloadHander)
+		foreach(IDownload down in downloadHandlers)
 		{
 			down.OnException(this, e);
 		}
@@ -260,7 +260,7 @@ public class Download {
 			}
 		}
 		
-		foreach(IDownload down in downloadHander)
+		foreach(IDownload down in downloadHandlers)
 		{
 			down.OnSpeed(this);
 		}
@@ -372,9 +372,9 @@ public class Download {
 			{
 				WriteConfigFile();
 				
-				byte[] aa=new byte[ContentLength];
+				byte[] emptyBytes=new byte[ContentLength];
 				FileStream  fileStreamTemp = new FileStream(this.Filename + ".tfg", FileMode.Create, FileAccess.Write);
-				fileStreamTemp.Write(aa,0,aa.Length);
+				fileStreamTemp.Write(emptyBytes,0,emptyBytes.Length);
 				fileStreamTemp.Dispose();
 				fileStreamTemp.Close();
 			}
@@ -394,7 +394,7 @@ public class Download {
 					CompleteSize++;
 				}
 			}
-			FinishedLength = CompleteSize * this.postion;
+			FinishedLength = CompleteSize * this.blockSize;
 			
 			
 			fileStream = new FileStream(Filename + ".tfg", FileMode.Open, FileAccess.Write);
@@ -425,11 +425,11 @@ public class Download {
 		}
 	}
 	
-	private void DownloadBlock(object rang)
+	private void DownloadBlock(object range)
 	{
 		tid++;
-		int start = Convert.ToInt32((rang as object[])[0]), end = Convert.ToInt32((rang as object[])[1]);
-		ArrayList downloadList=(rang as object[])[2] as ArrayList;
+		int start = Convert.ToInt32((range as object[])[0]), end = Convert.ToInt32((range as object[])[1]);
+		ArrayList downloadList=(range as object[])[2] as ArrayList;
 		
 		HttpWebRequest hwrD = null;
 		HttpWebResponse hwrsD = null;
@@ -447,10 +447,10 @@ public class Download {
 				hwrsD = (HttpWebResponse)hwrD.GetResponse();
 				streamReaderD = hwrsD.GetResponseStream();
 				byte[] btArray = new byte[1024 * 10]; //10KB缓冲
-				int contentSize = 0, end2 = 0;
+				int contentSize = 0;
 				
 				//计算速度时用到的临时数据
-				DateTime start1 = DateTime.Now;
+				DateTime speedStart = DateTime.Now;
 				TimeSpan ts;
 				int downSizeTemp = contentSize;
 				
@@ -459,12 +459,11 @@ public class Download {
 					// 计算下载速度,0.1秒计算一次
 					try
 					{
-						DateTime end1 = DateTime.Now;
-						ts = (end1 - start1);
+						ts = (DateTime.Now - speedStart);
 						if (ts.TotalSeconds >= 0.1)
 						{
-							start1 = DateTime.Now;
-							double t = (double)ts.TotalSeconds;
+							speedStart = DateTime.Now;
+							double t = ts.TotalSeconds;
 							double result = downSizeTemp / (t * 1024);
 							SetSpeed(Thread.CurrentThread.Name, (int)result);
 							downSizeTemp = 0;
@@ -478,7 +477,7 @@ public class Download {
 						
 						lock(fileStream)
 						{
-							fileStream.Seek(blockstart+end2, SeekOrigin.Begin);
+							fileStream.Seek(blockstart, SeekOrigin.Begin);
 							fileStream.Write(btArray, 0, contentSize);
 						}
 						 
@@ -552,18 +551,17 @@ public class Download {
 		
 		
 		int filelength=(int)ContentLength;
-		int fileStreamlength=postion;
 		
 		
 		
-		if(filelength<fileStreamlength) 
+		if(filelength<blockSize) 
 		{
 			sw.WriteLine(0 + "," + (filelength - 1)+ ",0");
 		}
 		else
 		{
-			int num = (filelength / fileStreamlength);
-			if (filelength % fileStreamlength > 0) 
+			int num = (filelength / blockSize);
+			if (filelength % blockSize > 0) 
 			{
 				num++;
 			}
@@ -571,11 +569,11 @@ public class Download {
 			{
 				if(i == num - 1) 
 				{
-					sw.WriteLine(i * fileStreamlength + "," + (filelength - 1)+ ",0");
+					sw.WriteLine(i * blockSize + "," + (filelength - 1)+ ",0");
 				}
 				else
 				{
-					sw.WriteLine((i * fileStreamlength)+","+((i + 1)*fileStreamlength - 1)+",0");
+					sw.WriteLine((i * blockSize)+","+((i + 1)*blockSize - 1)+",0");
 				}
 			}
 		}
@@ -599,16 +597,16 @@ public class Download {
 	{
 		lock(configFile)
 		{
-			string speedStr = null;
+			string config = null;
 			using (StreamReader sr = new StreamReader(configFile))
 			{
-				speedStr = sr.ReadToEnd().Trim();
+				config = sr.ReadToEnd().Trim();
 				string[] curr = str.Split(',');
-				speedStr = speedStr.Replace(curr[0] + "," + curr[1] + ",0", curr[0] + "," + curr[1] + ",1");
+				config = config.Replace(curr[0] + "," + curr[1] + ",0", curr[0] + "," + curr[1] + ",1");
 			}
 			using (StreamWriter sw = new StreamWriter(configFile, false, System.Text.Encoding.Default))
 			{
-				sw.WriteLine(speedStr);
+				sw.WriteLine(config);
 			}
 		}
 	}
@@ -630,11 +628,11 @@ public class Download {
 	
 	public void RegisterEventHandler(IDownload eventHandler)
 	{
-		downloadHander.Add(eventHandler);
+		downloadHandlers.Add(eventHandler);
 	}
 	
 	public bool UnregisterEventHandler(IDownload eventHandler)
 	{
-		return downloadHander.Remove(eventHandler);
+		return downloadHandlers.Remove(eventHandler);
 	}
 }

@@ -50,7 +50,7 @@ public class Global : MonoBehaviour
     public static void init()
     {
        
-        string path = DataSetsPath + UpdateThread.LoadingDabaBaseNane;       
+        string path = DataSetsPath + UpdateThread.LoadingDataBaseName;       
 
         if (Directory.Exists(path))
         {

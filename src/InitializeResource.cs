@@ -28,7 +28,7 @@ public class InitializeResource : MonoBehaviour
 		// returns.
 		if (Application.platform == RuntimePlatform.Android) {
 
-			String SDCardDir=Speak.GetExtStoDir();
+			String SDCardDir=Speak.GetExternalStoragePath();
 			string datapath = SDCardDir + "/AIBUSHISHU/AiBuShiShu";
 			Global.DownloadPath=datapath+"/Data/Downloads/";
 			Global.DataSetsPath=datapath+"/Data/Datasets/";
@@ -43,8 +43,8 @@ public class InitializeResource : MonoBehaviour
 		if (!Directory.Exists(Global.SDHomePath)) {
 			if(Application.platform == RuntimePlatform.Android){
 				try {
-						Speak.unPress ("Data.zip","AIBUSHISHU/AiBuShiShu");
-				}catch (Exception jsonE){
+						Speak.unCompress ("Data.zip","AIBUSHISHU/AiBuShiShu");
+				}catch (Exception ex){
 					
 					
 				}
@@ -64,7 +64,7 @@ public class InitializeResource : MonoBehaviour
 	public static void LoadingArBook(string bookid, string bookName)
 	{
 		//根据书的名称进入自己的数据库
-		UpdateThread.LoadingDabaBaseNane=bookName;
+		UpdateThread.LoadingDataBaseName=bookName;
 		//根据书的id下载内容
 		UpdateThread.BookID=bookid;
 		//加载界面

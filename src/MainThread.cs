@@ -10,7 +10,7 @@ public class MainThread : MonoBehaviour
     private Dictionary<string, string> Record = new Dictionary<string, string>();
     void Start()
     {
-        DataBaseName = UpdateThread.LoadingDabaBaseNane;
+        DataBaseName = UpdateThread.LoadingDataBaseName;
         addComponents();		
         Global.init();   
         // ARStage reads the static Ground in its tap handler, so it has to be assigned here before

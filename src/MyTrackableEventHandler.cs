@@ -66,7 +66,7 @@ public class MyTrackableEventHandler : MonoBehaviour,
         }
 
         Debug.Log("Trackable " + mTrackableBehaviour.TrackableName + " found");
-		// While the screen is locked, the actor, currentActor and FoundTarge are left as they
+		// While the screen is locked, the actor, currentActor and FoundTarget are left as they
 		// were.
 		if(!ARStage.islockScreen)
 		{
@@ -77,7 +77,7 @@ public class MyTrackableEventHandler : MonoBehaviour,
 				ARStage.currentActor = actor;
             }
 			
-			StaticHelper.FoundTarge();
+			StaticHelper.FoundTarget();
 		}
     }
 

@@ -14,7 +14,7 @@ public class MyDataAccess:MonoBehaviour
     string log;
     public MyDataAccess(string dp)
     {
-        OpenDB1(dp);
+        OpenConnection(dp);
     }
 
 
@@ -74,18 +74,17 @@ public class MyDataAccess:MonoBehaviour
     /// <summary>
     /// 資料庫檔案
     /// </summary>
-    public void OpenDB1(string dataPath)
+    public void OpenConnection(string dataPath)
     {
         if (db == null)
         {
             // Both branches open dataPath. A failure is written to log and not rethrown.
             db = new SQLiteDB();
-            string path = dataPath;
 
             log = string.Empty;
             try
             {
-                db.Open(path);
+                db.Open(dataPath);
             }
             catch (Exception ex)
             {
@@ -95,11 +94,10 @@ public class MyDataAccess:MonoBehaviour
         }
         else
         {
-            string path = dataPath;           
             log = string.Empty;
             try
             {
-                db.Open(path);
+                db.Open(dataPath);
             }
             catch (Exception ex)
             {

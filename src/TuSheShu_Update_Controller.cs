@@ -26,7 +26,7 @@ public class TuSheShu_Update_Controller : MonoBehaviour, IDownload {
 		ColoringBookController.DisableButtonsFunction ();
 
 		//删除原先文件
-		target_path = Speak.GetExtStoDir () + "/WELVELIA/Download/TuSeShu/";
+		target_path = Speak.GetExternalStoragePath () + "/WELVELIA/Download/TuSeShu/";
 		Debug.Log ("开始"+target_path);
 
 		if (Directory.Exists (target_path)) {

@@ -13,33 +13,32 @@ public class UnZip{
     /// <summary>
     /// 解压rar文件
     /// </summary>
-    /// <param name="rarPatch">rar文件路径</param>
+    /// <param name="rarPath">rar文件路径</param>
     /// <param name="rarName">rar文件名</param>
-    /// <param name="unRarPatch">解压路径</param>
+    /// <param name="unRarPath">解压路径</param>
     /// <returns></returns>
-    public static String unCompressRAR(String rarPatch, String rarName, String unRarPatch) {
+    public static String unCompressRAR(String rarPath, String rarName, String unRarPath) {
         try {
              
             RegistryKey rk = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\App Paths\WinRAR.exe");
             // The key's default value holds the tool's full path. If the key is missing, rk is
             // null and the resulting exception reaches the caller.
-            object dosProgramDir = rk.GetValue(string.Empty);
-            String str = dosProgramDir.ToString();
+            String winRarPath = rk.GetValue(string.Empty).ToString();
             rk.Close();
 
-            if (!Directory.Exists(unRarPatch)) {
-                Directory.CreateDirectory(unRarPatch);
+            if (!Directory.Exists(unRarPath)) {
+                Directory.CreateDirectory(unRarPath);
             }
             // "x" keeps folder paths, and "-y" answers every prompt with yes, so the hidden window
-            // never waits for input. rarName is resolved against rarPatch, the working directory.
-            String cmdStr = "x \"" + rarName + "\" \"" + unRarPatch + "\" -y";
+            // never waits for input. rarName is resolved against rarPath, the working directory.
+            String cmdStr = "x \"" + rarName + "\" \"" + unRarPath + "\" -y";
 
             //创建调用RAR的进程启动信息类
             System.Diagnostics.ProcessStartInfo startInfo = new System.Diagnostics.ProcessStartInfo();
-            startInfo.FileName = str;//RAR程序的调用路径名
+            startInfo.FileName = winRarPath;//RAR程序的调用路径名
             startInfo.Arguments = cmdStr;//要加入的输入参数
             startInfo.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;
-            startInfo.WorkingDirectory = rarPatch;
+            startInfo.WorkingDirectory = rarPath;
 
             //创建调用RAR的进程
             System.Diagnostics.Process process = new System.Diagnostics.Process();
@@ -53,7 +52,7 @@ public class UnZip{
         catch (Exception ex) {
             throw ex;
         }
-        return unRarPatch;
+        return unRarPath;
     }
 
     /// <summary>
@@ -67,10 +66,10 @@ public class UnZip{
             // Any failure, including a missing key, yields false. True only means a default value
             // is registered, not that the file exists.
             RegistryKey rk = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\App Paths\WinRAR.exe");
-            object dosProgramDir = rk.GetValue(string.Empty);
+            object winRarPath = rk.GetValue(string.Empty);
             rk.Close();
 
-            if (dosProgramDir == null) {
+            if (winRarPath == null) {
                 flag = false;
             } else {
                 flag = true;
@@ -83,8 +82,8 @@ public class UnZip{
     }
 
 
-    private static bool IsInsideFolder(string disPath, string entryName) {
-        string root = Path.GetFullPath(disPath + "/");
+    private static bool IsInsideFolder(string destPath, string entryName) {
+        string root = Path.GetFullPath(destPath + "/");
         // The trailing separator keeps a sibling such as C:\d\out2 from passing the prefix test
         // for C:\d\out.
         if (!root.EndsWith(Path.DirectorySeparatorChar.ToString()) && !root.EndsWith(Path.AltDirectorySeparatorChar.ToString())) {
@@ -92,26 +91,26 @@ public class UnZip{
         }
         // GetFullPath resolves "..", so an entry "../x.txt" under C:\d\out becomes C:\d\x.txt and
         // fails the prefix test.
-        string target = Path.GetFullPath(disPath + "/" + entryName);
+        string target = Path.GetFullPath(destPath + "/" + entryName);
         return target.StartsWith(root, StringComparison.Ordinal);
     }
 
-    public static void unzipFile(string zipFile, string disPath) {
+    public static void unzipFile(string zipFile, string destPath) {
         ZipFile zipfile = new ZipFile(zipFile);
         foreach (ZipEntry zipEntry in zipfile) {
             Console.WriteLine(zipEntry.Name);
-            if (!IsInsideFolder(disPath, zipEntry.Name)) {
-                UnityEngine.Debug.LogError("zipEntry--->" + zipEntry.Name + " is outside " + disPath + ", skipped");
+            if (!IsInsideFolder(destPath, zipEntry.Name)) {
+                UnityEngine.Debug.LogError("zipEntry--->" + zipEntry.Name + " is outside " + destPath + ", skipped");
                 continue;
             }
             Stream inStream = zipfile.GetInputStream(zipEntry);
             if (zipEntry.IsDirectory) {
-                if (!Directory.Exists(disPath + "/" + zipEntry.Name)) {
-                    Directory.CreateDirectory(disPath + "/" + zipEntry.Name);
+                if (!Directory.Exists(destPath + "/" + zipEntry.Name)) {
+                    Directory.CreateDirectory(destPath + "/" + zipEntry.Name);
                 }
                 inStream.Close();
             } else {
-                Stream outStream = new FileStream(disPath + "/" + zipEntry.Name, FileMode.Create);
+                Stream outStream = new FileStream(destPath + "/" + zipEntry.Name, FileMode.Create);
                         byte[] data = new byte[1024];
                         int size = 0;
                         while ((size = inStream.Read(data, 0, 1024)) > 0) {

@@ -14,7 +14,7 @@ public class UpdateThread : MonoBehaviour
 	public AsyncOperation AsyncOpera;
 	private float ActualProgress;
 	private int NetWorkTimeout = 5000;
-	public static string LoadingDabaBaseNane;
+	public static string LoadingDataBaseName;
 	public static string BookID;
 	Dictionary<string,string> bookid =new Dictionary<string,string> ();
 	private bool isShowProgressBar=true;
@@ -31,7 +31,7 @@ public class UpdateThread : MonoBehaviour
 	private string[] downloadFiles;//为要下载的文件的名称String='0.doc'
 	private int downloadsCount;//要下载的文件个数integer=3
 	private int currentDown;//当时正要现在的文件的id
-	private int jg;
+	private int versionCheckFrames;
 	private float lastCheckTime = 0;//上次检查文件更新的时间
 	public static bool NEEDUPDATE = true;
 	public CardType cardType;
@@ -155,9 +155,9 @@ public class UpdateThread : MonoBehaviour
 				if (downloadsCount != 0 && isCancelEnable) {
 					StartCoroutine (LoadingSceneSync ("ARTarget"));
 				}
-				jg++;
-				if (jg == 35) {
-					jg = 0;
+				versionCheckFrames++;
+				if (versionCheckFrames == 35) {
+					versionCheckFrames = 0;
 					if ((downloadsCount!=0) && (updateLocalVersionInfo ())) {
 						downloadsCount = -1;
 					}
@@ -312,35 +312,35 @@ public class UpdateThread : MonoBehaviour
 		int count = 0;
 		bool loadimagehasstarted=false;
 		for (int i=0; i<jd.Count; i++) {
-			DownFileModel fileModol = new DownFileModel(); //定义 下载文件模型fileModol
-			fileModol.version = jd [i] ["versions"].ToString ();
-			fileModol.filetype = jd [i] ["filetype"].ToString ();
-			fileModol.tagname = jd [i] ["abbrbook_name"].ToString ();
-			fileModol.fileurl = jd [i] ["fileurl"].ToString ();
-			fileModol.arName=jd[i]["ar_name"].ToString ();
-			Debug.Log("----------->"+fileModol.fileurl);
+			DownFileModel fileModel = new DownFileModel(); //定义 下载文件模型fileModel
+			fileModel.version = jd [i] ["versions"].ToString ();
+			fileModel.filetype = jd [i] ["filetype"].ToString ();
+			fileModel.tagname = jd [i] ["abbrbook_name"].ToString ();
+			fileModel.fileurl = jd [i] ["fileurl"].ToString ();
+			fileModel.arName=jd[i]["ar_name"].ToString ();
+			Debug.Log("----------->"+fileModel.fileurl);
 			if(!loadimagehasstarted)
 			{
 				Introduce_Image_Count=int.Parse((string)jd[i]["num"]);
 				StartCoroutine(LoadIntroduceImages());
 				loadimagehasstarted=true;
 			}
-			if(fileModol.filetype.Contains("1"))
+			if(fileModel.filetype.Contains("1"))
 			{
-				downloadFiles [i] = fileModol.tagname + ".zip";
+				downloadFiles [i] = fileModel.tagname + ".zip";
 			}
-			else if(fileModol.filetype.Contains("2"))
+			else if(fileModel.filetype.Contains("2"))
 			{
-				downloadFiles [i] = fileModol.tagname + ".unity3d";
+				downloadFiles [i] = fileModel.tagname + ".unity3d";
 			}
 			bool namesInside = IsInsideFolder (Global.PreSetPath, downloadFiles [i])
-				&& IsInsideFolder (Global.DownloadPath, fileModol.tagname + ".zip.tfg");
-			if (namesInside && !SQLiteKit.downloadExists (downloadFiles [i], long.Parse (fileModol.version),fileModol.arName)) {
-				if (File.Exists (Global.DownloadPath + fileModol.tagname+ ".zip.tfg")) {
-					File.Delete (Global.DownloadPath + fileModol.tagname+ ".zip.cfg");
-					File.Delete (Global.DownloadPath + fileModol.tagname+ ".zip.tfg");
+				&& IsInsideFolder (Global.DownloadPath, fileModel.tagname + ".zip.tfg");
+			if (namesInside && !SQLiteKit.downloadExists (downloadFiles [i], long.Parse (fileModel.version),fileModel.arName)) {
+				if (File.Exists (Global.DownloadPath + fileModel.tagname+ ".zip.tfg")) {
+					File.Delete (Global.DownloadPath + fileModel.tagname+ ".zip.cfg");
+					File.Delete (Global.DownloadPath + fileModel.tagname+ ".zip.tfg");
 				}
-				dfiles [i] = new Download (fileModol.fileurl);
+				dfiles [i] = new Download (fileModel.fileurl);
 				dfiles [i].DirectoryName = Global.DownloadPath;
 			} else {
 				dfiles [i] = null;
@@ -468,7 +468,7 @@ public class Speak : MonoBehaviour
 	}
 
 	//解压拓展文件    
-	public static void unPress (string sourceFile, string targetPath)
+	public static void unCompress (string sourceFile, string targetPath)
 	{       
         if (Application.platform == RuntimePlatform.Android) {    
             try { 
@@ -480,7 +480,7 @@ public class Speak : MonoBehaviour
         }
 	}
 
-	public static string GetExtStoDir ()
+	public static string GetExternalStoragePath ()
 	{     
 		string sdcarddir = string.Empty;
 		if (Application.platform == RuntimePlatform.Android) {
@@ -506,7 +506,7 @@ public class StaticHelper : MonoBehaviour
 	/// <summary>
 	/// 发现目标.
 	/// </summary>
-	public static void FoundTarge ()
+	public static void FoundTarget ()
 	{
 		if (foundTargetEvent != null) {
 			foundTargetEvent ();
@@ -527,7 +527,7 @@ public class StaticHelper : MonoBehaviour
 			stringResetOneEvent ();
 		}
 	}
-	public static float DisMissY (Vector3 origin, Vector3 target)
+	public static float DistanceIgnoringY (Vector3 origin, Vector3 target)
 	{
 		Vector2 originXZ = new Vector2 (origin.x, origin.z);
 		Vector2 targetXZ = new Vector2 (target.x, target.z);

@@ -22,7 +22,7 @@ public class UpdateWindow_UI_Controller : MonoBehaviour {
 
 		VerInfo.GetComponent<UILabel>().text=GlobalBuffer.New_Version_Info.Replace("@","\n");
 		
-		Update_Controller.target_path=Speak.GetExtStoDir()+"/RALNEVIK/";
+		Update_Controller.target_path=Speak.GetExternalStoragePath()+"/RALNEVIK/";
 		
 	    InitWidgets();
 

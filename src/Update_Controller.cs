@@ -16,7 +16,7 @@ public class Update_Controller : MonoBehaviour ,IDownload{
 	
 	void Start () {
 	
-		target_path=Speak.GetExtStoDir()+"/RALNEVIK/";
+		target_path=Speak.GetExternalStoragePath()+"/RALNEVIK/";
 		
 		Debug.Log("开始"+target_path);
 		

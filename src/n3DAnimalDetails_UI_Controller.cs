@@ -131,9 +131,9 @@ public class n3DAnimalDetails_UI_Controller : MonoBehaviour {
 		else{
 		
 		      
-		     if(File.Exists(Speak.GetExtStoDir()+"/WELVELIA/Download/3DAnimal/3danimal"+GlobalBuffer.n3DAnimal_Version_Name+".apk")){
+		     if(File.Exists(Speak.GetExternalStoragePath()+"/WELVELIA/Download/3DAnimal/3danimal"+GlobalBuffer.n3DAnimal_Version_Name+".apk")){
 		      
-		             DeviceUtil.InstallApk(Speak.GetExtStoDir()+"/WELVELIA/Download/3DAnimal/3danimal"+GlobalBuffer.n3DAnimal_Version_Name+".apk");
+		             DeviceUtil.InstallApk(Speak.GetExternalStoragePath()+"/WELVELIA/Download/3DAnimal/3danimal"+GlobalBuffer.n3DAnimal_Version_Name+".apk");
 		      
 		      }
 		      else{
@@ -171,9 +171,9 @@ private IEnumerator CheckNewVersion(){
 	       
 	       //去下载
 	       
-	       if(File.Exists(Speak.GetExtStoDir()+"/WELVELIA/Download/3DAnimal/3danimal"+GlobalBuffer.n3DAnimal_Version_Name+".apk")){
+	       if(File.Exists(Speak.GetExternalStoragePath()+"/WELVELIA/Download/3DAnimal/3danimal"+GlobalBuffer.n3DAnimal_Version_Name+".apk")){
 	       		
-	                DeviceUtil.InstallApk(Speak.GetExtStoDir()+"/WELVELIA/Download/3DAnimal/3danimal"+GlobalBuffer.n3DAnimal_Version_Name+".apk");
+	                DeviceUtil.InstallApk(Speak.GetExternalStoragePath()+"/WELVELIA/Download/3DAnimal/3danimal"+GlobalBuffer.n3DAnimal_Version_Name+".apk");
 	           
 	           yield break;
 	       

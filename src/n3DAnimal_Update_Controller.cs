@@ -26,7 +26,7 @@ public class n3DAnimal_Update_Controller : MonoBehaviour, IDownload {
         animal_controller.DisableButtonsFunction ();
 
 		//删除原先文件
-        target_path = Speak.GetExtStoDir() + "/WELVELIA/Download/3DAnimal/";
+        target_path = Speak.GetExternalStoragePath() + "/WELVELIA/Download/3DAnimal/";
 		Debug.Log ("开始"+target_path);
 
 		if (Directory.Exists (target_path)) {

@@ -145,9 +145,9 @@ public class n3DDinosaurDetails_UI_Controller : MonoBehaviour {
 		}
 		else{
 		
-		     if(File.Exists(Speak.GetExtStoDir()+"/WELVELIA/Download/3DDinosaur/3ddinosaur"+GlobalBuffer.n3DDinosaur_Version_Name+".apk")){
+		     if(File.Exists(Speak.GetExternalStoragePath()+"/WELVELIA/Download/3DDinosaur/3ddinosaur"+GlobalBuffer.n3DDinosaur_Version_Name+".apk")){
 		      
-		             DeviceUtil.InstallApk(Speak.GetExtStoDir()+"/WELVELIA/Download/3DDinosaur/3ddinosaur"+GlobalBuffer.n3DDinosaur_Version_Name+".apk");
+		             DeviceUtil.InstallApk(Speak.GetExternalStoragePath()+"/WELVELIA/Download/3DDinosaur/3ddinosaur"+GlobalBuffer.n3DDinosaur_Version_Name+".apk");
 		      
 		      }
 		      else{
@@ -186,9 +186,9 @@ private IEnumerator CheckNewVersion(){
 	       
 	       //去下载
 	       
-	       if(File.Exists(Speak.GetExtStoDir()+"/WELVELIA/Download/3DDinosaur/3ddinosaur"+GlobalBuffer.n3DDinosaur_Version_Name+".apk")){
+	       if(File.Exists(Speak.GetExternalStoragePath()+"/WELVELIA/Download/3DDinosaur/3ddinosaur"+GlobalBuffer.n3DDinosaur_Version_Name+".apk")){
 	       
-	                DeviceUtil.InstallApk(Speak.GetExtStoDir()+"/WELVELIA/Download/3DDinosaur/3ddinosaur"+GlobalBuffer.n3DDinosaur_Version_Name+".apk");
+	                DeviceUtil.InstallApk(Speak.GetExternalStoragePath()+"/WELVELIA/Download/3DDinosaur/3ddinosaur"+GlobalBuffer.n3DDinosaur_Version_Name+".apk");
 	           
 	           yield break;
 	       

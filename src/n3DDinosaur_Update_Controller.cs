@@ -26,7 +26,7 @@ public class n3DDinosaur_Update_Controller : MonoBehaviour, IDownload {
 		dinosaur_controller.DisableButtonsFunction ();
 
 		//删除原先文件
-        target_path = Speak.GetExtStoDir() + "/WELVELIA/Download/3DDinosaur/";
+        target_path = Speak.GetExternalStoragePath() + "/WELVELIA/Download/3DDinosaur/";
 		Debug.Log ("开始"+target_path);
 
 		if (Directory.Exists (target_path)) {

@@ -135,9 +135,9 @@ public class n3DVehicleDetails_UI_Controller : MonoBehaviour {
 		}
 		else{
 		
-		     if(File.Exists(Speak.GetExtStoDir()+"/WELVELIA/Download/3DVehicle/3dvehicle"+GlobalBuffer.n3DVehicle_Version_Name+".apk")){
+		     if(File.Exists(Speak.GetExternalStoragePath()+"/WELVELIA/Download/3DVehicle/3dvehicle"+GlobalBuffer.n3DVehicle_Version_Name+".apk")){
 		      
-		             DeviceUtil.InstallApk(Speak.GetExtStoDir()+"/WELVELIA/Download/3DVehicle/3dvehicle"+GlobalBuffer.n3DVehicle_Version_Name+".apk");
+		             DeviceUtil.InstallApk(Speak.GetExternalStoragePath()+"/WELVELIA/Download/3DVehicle/3dvehicle"+GlobalBuffer.n3DVehicle_Version_Name+".apk");
 		      
 		      }
 		      else{
@@ -176,9 +176,9 @@ private IEnumerator CheckNewVersion(){
 	       
 	       //去下载
 	       
-	       if(File.Exists(Speak.GetExtStoDir()+"/WELVELIA/Download/3DVehicle/3dvehicle"+GlobalBuffer.n3DVehicle_Version_Name+".apk")){
+	       if(File.Exists(Speak.GetExternalStoragePath()+"/WELVELIA/Download/3DVehicle/3dvehicle"+GlobalBuffer.n3DVehicle_Version_Name+".apk")){
 	       
-	                DeviceUtil.InstallApk(Speak.GetExtStoDir()+"/WELVELIA/Download/3DVehicle/3dvehicle"+GlobalBuffer.n3DVehicle_Version_Name+".apk");
+	                DeviceUtil.InstallApk(Speak.GetExternalStoragePath()+"/WELVELIA/Download/3DVehicle/3dvehicle"+GlobalBuffer.n3DVehicle_Version_Name+".apk");
 	           
 	           yield break;
 	       

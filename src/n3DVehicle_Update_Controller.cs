@@ -19,7 +19,7 @@ public class n3DVehicle_Update_Controller:MonoBehaviour,IDownload
 	// Use this for initialization
 	void Start () {
 		vehicle_controller.DisableButtonsFunction();
-		target_path=Speak.GetExtStoDir() + "/WELVELIA/Download/3DVehicle/";
+		target_path=Speak.GetExternalStoragePath() + "/WELVELIA/Download/3DVehicle/";
 		Debug.Log("开始"+target_path);
 		if(Directory.Exists(target_path))//如果存在这个文件夹
 		{

@@ -84,7 +84,7 @@ public class LoadingTests
 	public void DownloadRecordsFollowTheirVersionAndFinish()
 	{
 		Fresh();
-		Speak.unPress("Data.zip", "AIBUSHISHU/AiBuShiShu");
+		Speak.unCompress("Data.zip", "AIBUSHISHU/AiBuShiShu");
 		Global.DataPath = DataRoot + "Database/data.db3";
 		Assert.False(SQLiteKit.downloadExists("Cards.v2.zip", 3, "卡片"));
 		Assert.Equal("Cards", SQLiteKit.stringQuery("downloadfiles", "dsname", "where fname='Cards.v2.zip'"));

@@ -250,7 +250,7 @@ public class MenuTests
 		Do("click TrailEdition", "wait 0.04", "click Btn_ShowImages", "click Btn_OpenTrailEdition", "wait 0.04");
 		Assert.Contains("AR/3Dimage.jsp", Output);
 		Assert.Equal("LoadingScene", Engine.CurrentScene);
-		Assert.Equal("TiYan", UpdateThread.LoadingDabaBaseNane);
+		Assert.Equal("TiYan", UpdateThread.LoadingDataBaseName);
 	}
 
 	/// <summary>Logged in and back from a book, on the AR book page.</summary>
@@ -282,7 +282,7 @@ public class MenuTests
 		Do("click Btn_Pay");
 		Assert.Contains("[pay] " + UserInformation.GetInstance().user_id + " 江苏省无锡市锡山区Road 1 13800000000 graffiti_two 19.80 Wang unpaid", Output);
 		Do("click Btn_Return", "wait 0.1", "click Btn_Open", "wait 0.04");
-		Assert.Equal("XiaoBanDown", UpdateThread.LoadingDabaBaseNane);
+		Assert.Equal("XiaoBanDown", UpdateThread.LoadingDataBaseName);
 	}
 
 	[Fact]
