@@ -17,14 +17,14 @@ public class ARActor
     public INTERACT interact = INTERACT.AND;
     public KIND kind = KIND.OTHEROBJECT;
     public ACTOR_TYPE type;
-    public bool exisHowlAudio;
-    public bool exisClawAudio;
+    public bool hasHowlAudio;
+    public bool hasClawAudio;
     public string mainModelName;
     public GameObject MainModel;
     public float WALK_SPEED = 35f;
     public ArrayList buttons;
     public BetterList<FingerEvent> fingerEvents = new BetterList<FingerEvent>();
-    public BetterList<ScenenStepFinerEvent> stepFineerEvents = new BetterList<ScenenStepFinerEvent>();
+    public BetterList<ScenenStepFinerEvent> stepFingerEvents = new BetterList<ScenenStepFinerEvent>();
     public ACTION acting;
     public ScenenStateStep step;
     public string ParticleName;
@@ -74,13 +74,13 @@ public class StringStep
     public AudioClip StartVoiceover;
     public AudioClip OneStepAC;
     public AudioClip OneMechanicsAC;
-    public AudioClip TwoSetpAC;
+    public AudioClip TwoStepAC;
     public AudioClip TwoMechanicsAC;
-    public AudioClip ThreeSetpAC;
+    public AudioClip ThreeStepAC;
     public AudioClip ThreeMechanicsAC;
-    public AudioClip FourSetpAC;
+    public AudioClip FourStepAC;
     public AudioClip FourMechanicsAC;
-    public AudioClip FiveSetpAC;
+    public AudioClip FiveStepAC;
     public AudioClip EndVoiceover;
 }
 public class FingerEvent
@@ -89,12 +89,12 @@ public class FingerEvent
     public PartOfBody[] parts;
     public ACTION action;
     public AudioClip sound; 
-    public string soundNane;
+    public string soundName;
 }
 public class ScenenStepFinerEvent
 {
     public FingerType type;
-    public PartOfScene[] pares;
+    public PartOfScene[] parts;
     public ScenenStateStep step;
     public AudioClip stepSound;
     public string objName;
@@ -282,9 +282,9 @@ public class ARStage : MonoBehaviour
                     else
                     {
                         StartCoroutine(WaitObjSetActive(0.5f, "A2", true));
-                        if (MainActor.stringStep.TwoSetpAC != null)
+                        if (MainActor.stringStep.TwoStepAC != null)
                         {
-                            ButtonEvent.PlaySound(MainActor.stringStep.TwoSetpAC);
+                            ButtonEvent.PlaySound(MainActor.stringStep.TwoStepAC);
                         }
                     }                 
                     reback = false;
@@ -301,9 +301,9 @@ public class ARStage : MonoBehaviour
                      else
                      {
                          StartCoroutine(WaitObjSetActive(0.5f, "A3", true));
-                         if (MainActor.stringStep.ThreeSetpAC != null)
+                         if (MainActor.stringStep.ThreeStepAC != null)
                          {
-                             ButtonEvent.PlaySound(MainActor.stringStep.ThreeSetpAC);
+                             ButtonEvent.PlaySound(MainActor.stringStep.ThreeStepAC);
                          }
                      }                   
                      reback = false;
@@ -320,9 +320,9 @@ public class ARStage : MonoBehaviour
                     else
                     {
                         StartCoroutine(WaitObjSetActive(0.5f, "A4", true));
-                        if (MainActor.stringStep.FourSetpAC != null)
+                        if (MainActor.stringStep.FourStepAC != null)
                         {
-                            ButtonEvent.PlaySound(MainActor.stringStep.FourSetpAC);
+                            ButtonEvent.PlaySound(MainActor.stringStep.FourStepAC);
                         }
                     }                 
                     reback = false;
@@ -339,9 +339,9 @@ public class ARStage : MonoBehaviour
                     else
                     {
                         StartCoroutine(WaitObjSetActive(0.5f, "A5", true));
-                        if (MainActor.stringStep.FiveSetpAC != null)
+                        if (MainActor.stringStep.FiveStepAC != null)
                         {
-                            ButtonEvent.PlaySound(MainActor.stringStep.FiveSetpAC);
+                            ButtonEvent.PlaySound(MainActor.stringStep.FiveStepAC);
                         }
                     }                 
                     reback = false;
@@ -364,10 +364,9 @@ public class ARStage : MonoBehaviour
      
     }
        /// <summary>
-       /// Returns true only once the clip has stopped and reached its end, normalizedTime &gt;= 1,
-       /// despite its name.
+       /// Returns true only once the clip has stopped and reached its end, normalizedTime &gt;= 1.
        /// </summary>
-       bool AnimationStillPlaying(string animationName)
+       bool AnimationFinished(string animationName)
     {
         return (!(MainActor.MainModel.animation.IsPlaying(animationName)) 
             && (MainActor.MainModel.animation[animationName].normalizedTime >= 1.0f));
@@ -416,9 +415,9 @@ public class ARStage : MonoBehaviour
     * */
     private static void hideButtons()
     {
-        foreach (GameObject bundle in Global.Buttons.Values)
+        foreach (GameObject button in Global.Buttons.Values)
         {
-            bundle.SetActive(false);
+            button.SetActive(false);
         }
     }
    
@@ -560,15 +559,15 @@ public class ARStage : MonoBehaviour
     }
     private void InteractOTHER(TapGesture gesture)
     {
-        PartOfScene sp = getScenenName(gesture.Selection.name);
+        PartOfScene sp = getScenePart(gesture.Selection.name);
         // Looks up the actor by currentActor's name, not MainActor, so currentActor must be set
         // and registered in Actors.
         ARActor ae = Actors[currentActor.name];
         if (sp != PartOfScene.NULL)
         {
-            foreach (ScenenStepFinerEvent sfe in ae.stepFineerEvents)
+            foreach (ScenenStepFinerEvent sfe in ae.stepFingerEvents)
             {
-                foreach (PartOfScene p in sfe.pares)
+                foreach (PartOfScene p in sfe.parts)
                 {
                     if (sp == p)
                     {
@@ -581,7 +580,7 @@ public class ARStage : MonoBehaviour
                         {
                             // After 5 s, plays the step's reverse clip, named step + "R", if the
                             // object has one and it is not already playing.
-                            StartCoroutine(WaitPlayResetAnimaiton(5,residueObj, step));
+                            StartCoroutine(WaitPlayResetAnimation(5,residueObj, step));
                         }
                         if (sfe.stepSound != null)
                         {
@@ -723,10 +722,10 @@ public class ARStage : MonoBehaviour
     /// <summary>
     /// time is in seconds.
     /// </summary>
-    IEnumerator WaitPlayResetAnimaiton(float time,Transform obj,string aniName){
+    IEnumerator WaitPlayResetAnimation(float time,Transform obj,string aniName){
         yield return new WaitForSeconds(time);
-        String Aname = aniName + "R";
-        if (obj.animation[Aname] != null && !obj.animation.IsPlaying(Aname))
+        String resetName = aniName + "R";
+        if (obj.animation[resetName] != null && !obj.animation.IsPlaying(resetName))
         {
             obj.animation.Play(aniName + "R");
         }   
@@ -782,7 +781,7 @@ public class ARStage : MonoBehaviour
     /// Substring match tested in the order one to five, so "one" anywhere in the name wins over the
     /// others.
     /// </summary>
-    private PartOfScene getScenenName(string step)
+    private PartOfScene getScenePart(string step)
     {
        
         if (step.Contains("one"))

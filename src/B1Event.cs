@@ -6,39 +6,39 @@ public class B1Event : MonoBehaviour {
 	/// Static, so it is shared by every B1Event. Update does nothing while it is false.
 	/// </summary>
 	public static bool isStart = true;
-	private GameObject hj; //沃卡火箭
-	private GameObject fashejia; //风力台
-	private AudioClip sound;//发射音乐
-	private AudioClip djq;//大计时器音乐
-	private AudioClip xjq;//小计时器音乐
-	private bool fs=false; //判断是否发射
-	private bool zhunbei=false; //判断发射架准备完成
-	private AudioSource asc;
+	private GameObject rocket; //沃卡火箭
+	private GameObject launchPad; //风力台
+	private AudioClip launchSound;//发射音乐
+	private AudioClip bigTimerSound;//大计时器音乐
+	private AudioClip smallTimerSound;//小计时器音乐
+	private bool isLaunching=false; //判断是否发射
+	private bool isReady=false; //判断发射架准备完成
+	private AudioSource launchAudio;
 	private ParticleSystem ps;
-	private GameObject baozha;
+	private GameObject explosion;
 	private ParticleEmitter pe; //发射架上的喷烟粒子
 	public static bool isRest;
 	// Use this for initialization
-	private int bz=0;
-	private int lunch;
+	private int stage=0;
+	private int launchFrame;
 	private int reset;
-	private float updis;
-	private float fstime;
+	private float risenDistance;
+	private float launchTime;
 	private float timeNow;
 	private float lastInterval;
-	private int zbing;
-	private float ct;
-	private float pt;
-	private int ctt;
+	private int readyingFrames;
+	private float countdownTime;
+	private float lastTickTime;
+	private int tickCount;
 	void Start () {
-		bz=0;
-		hj = B1Find ("b1(clone)",this.gameObject.transform).FindChild("huojian").gameObject;
-		fashejia = B1Find ("b1(clone)",this.gameObject.transform).FindChild("fashetai").gameObject;
-		ps =  hj.transform.FindChild ("hjpar").GetComponent<ParticleSystem>();
-		pe = fashejia.transform.FindChild("SmokeParticle").GetComponent<ParticleEmitter>();
+		stage=0;
+		rocket = B1Find ("b1(clone)",this.gameObject.transform).FindChild("huojian").gameObject;
+		launchPad = B1Find ("b1(clone)",this.gameObject.transform).FindChild("fashetai").gameObject;
+		ps =  rocket.transform.FindChild ("hjpar").GetComponent<ParticleSystem>();
+		pe = launchPad.transform.FindChild("SmokeParticle").GetComponent<ParticleEmitter>();
 		// The clips load asynchronously, so Launch or the countdown may run before a clip has
 		// arrived.
-		if (sound==null) {
+		if (launchSound==null) {
 			string pre=Global.ModelPrePath + ARStage.MainActor.path;
 			StartCoroutine(loadB1Sound(pre+"fs.mp3",1));
 			StartCoroutine(loadB1Sound(pre+"dajiqi.mp3",2));
@@ -46,15 +46,15 @@ public class B1Event : MonoBehaviour {
 		}
 		// Subscribed here and removed in OnDestroy, so a destroyed scene is never called through
 		// the static events.
-		StaticEventHJ.hjreadHandler += Ready;
+		StaticEventHJ.hjreadyHandler += Ready;
 		StaticEventHJ.hjlaunchHandler +=Launch;
 		ps.Stop ();
 		lastInterval = Time.realtimeSinceStartup;
-		fs = false;
-		zhunbei = false;
+		isLaunching = false;
+		isReady = false;
 	}
 	void OnDestroy(){
-		StaticEventHJ.hjreadHandler -= Ready;
+		StaticEventHJ.hjreadyHandler -= Ready;
 		StaticEventHJ.hjlaunchHandler -=Launch;
 	}
 
@@ -80,104 +80,104 @@ public class B1Event : MonoBehaviour {
 		yield return www;
 		switch(i){
 		case 1:
-			sound=www.audioClip;
+			launchSound=www.audioClip;
 			break;
 		case 2:
-			djq=www.audioClip;
+			bigTimerSound=www.audioClip;
 			break;
 		case 3:
-			xjq=www.audioClip;
+			smallTimerSound=www.audioClip;
 			break;
 		}
 	}
 
 	public void Launch() { //发射
-		if (bz==2) {
-			asc=(AudioSource)ButtonEvent.PlaySound(sound,1,1,false);
+		if (stage==2) {
+			launchAudio=ButtonEvent.PlaySound(launchSound,1,1,false);
 			pe.emit=true;
-			fs = true;
+			isLaunching = true;
 		}
 	}
 
 	public void Ready() { //准备齐全
-		if(fashejia==null){
-			Debug.Log("fashejia is null --------------------->>>>>>>>>>>>>>>>>>"+bz);
+		if(launchPad==null){
+			Debug.Log("launchPad is null --------------------->>>>>>>>>>>>>>>>>>"+stage);
 		}else{
-			Debug.Log("fashejia is not null *****************************");
+			Debug.Log("launchPad is not null *****************************");
 		}
-		if (bz==0) {
-			fashejia.animation.Play("t1");
-			bz=1;
+		if (stage==0) {
+			launchPad.animation.Play("t1");
+			stage=1;
 		}
 	}
 	
 	// Update is called once per frame
 	void Update () {
 		if (isStart) {
-			if(bz==1){
-				if(fashejia.animation.IsPlaying("t1")){
-					ct=fashejia.animation["t1"].time;
-					// ctt rises by one for every 2 seconds of "t1" animation time. An even value
+			if(stage==1){
+				if(launchPad.animation.IsPlaying("t1")){
+					countdownTime=launchPad.animation["t1"].time;
+					// tickCount rises by one for every 2 seconds of "t1" animation time. An even value
 					// plays a tick and is bumped to odd in the same frame. Example: at 0 s the big
-					// timer ticks and ctt becomes 1; at 2 s it becomes 2 and ticks again.
-					if(ct-pt>=2){
-						ctt=ctt+1;
-						pt=ct;
+					// timer ticks and tickCount becomes 1; at 2 s it becomes 2 and ticks again.
+					if(countdownTime-lastTickTime>=2){
+						tickCount=tickCount+1;
+						lastTickTime=countdownTime;
 					}
-					zbing++;
-				}else if(zbing>0){
-					bz=2;
-					zhunbei=true;
+					readyingFrames++;
+				}else if(readyingFrames>0){
+					stage=2;
+					isReady=true;
 				}
-				if(ctt==0||ctt==2||ctt==4||ctt==6){
-					ButtonEvent.PlaySound(djq,1,1f,false);
-					ctt++;
+				if(tickCount==0||tickCount==2||tickCount==4||tickCount==6){
+					ButtonEvent.PlaySound(bigTimerSound,1,1f,false);
+					tickCount++;
 				}
 				// Ticks for values 8 to 14 use the small-timer clip instead.
-				if(ctt==8||ctt==10||ctt==12||ctt==14){
-					ButtonEvent.PlaySound(xjq,1,1f,false);
-					ctt++;
+				if(tickCount==8||tickCount==10||tickCount==12||tickCount==14){
+					ButtonEvent.PlaySound(smallTimerSound,1,1f,false);
+					tickCount++;
 				}
 			}
-			if (fs) {
+			if (isLaunching) {
 				// On the first launch frame, the start time is recorded and the exhaust is
 				// started.
-				if (lunch == 0) {
+				if (launchFrame == 0) {
 					ps.Play ();
-					fstime = Time.realtimeSinceStartup;
-					lastInterval = fstime;
+					launchTime = Time.realtimeSinceStartup;
+					lastInterval = launchTime;
 				}
-				lunch++;
+				launchFrame++;
 				timeNow = Time.realtimeSinceStartup;			
 				// The rocket rises only after a 1.5 s delay and only while the launch sound plays,
 				// at 90 units per second. Example: a 0.02 s frame moves it 1.8 units.
-				if ((timeNow - fstime) > 1.5&&asc.isPlaying) {
+				if ((timeNow - launchTime) > 1.5&&launchAudio.isPlaying) {
 					float dis = (timeNow - lastInterval) * 90;
-					hj.transform.Translate (0, dis, 0);
-					updis = updis + dis;
-				} else if((timeNow - fstime) > 1.5) {
-					fstime = timeNow;
-					fs = false;
-					lunch = -1;
+					rocket.transform.Translate (0, dis, 0);
+					risenDistance = risenDistance + dis;
+				} else if((timeNow - launchTime) > 1.5) {
+					launchTime = timeNow;
+					isLaunching = false;
+					launchFrame = -1;
 				}
 			}
 			// One second after the sound ends, the rocket is moved back down by the total distance
 			// it rose, and all launch state returns to idle.
-			if (lunch == -1) {
+			if (launchFrame == -1) {
 				timeNow = Time.realtimeSinceStartup;
-				if ((timeNow - fstime) > 1) {
-					fs = false;
+				if ((timeNow - launchTime) > 1) {
+					isLaunching = false;
 					ps.Stop ();
-					hj.transform.Translate (0, -updis, 0);
-					updis = 0;
-					lunch = 0;
-					zhunbei=false;
+					rocket.transform.Translate (0, -risenDistance, 0);
+					risenDistance = 0;
+					launchFrame = 0;
+					isReady=false;
 					pe.emit=false;
-					bz=0;
-					zbing=0;
-					ct=0;
-					pt=0;
-					ctt=0;
+					stage=0;
+					readyingFrames=0;
+					countdownTime=0;
+					lastTickTime=0;
+					tickCount=0;
 				}
 			}		
 			lastInterval = timeNow;
@@ -185,20 +185,20 @@ public class B1Event : MonoBehaviour {
 	}
 	
 	public void resets(){
-		fashejia.animation.Stop("t1");
-		bz=0;
+		launchPad.animation.Stop("t1");
+		stage=0;
 		ps.Stop ();
-		fs = false;
-		zhunbei = false;
+		isLaunching = false;
+		isReady = false;
 		reset = 0;
-		hj.transform.Translate (0, -updis, 0);
-		updis = 0;
-		lunch = 0;
+		rocket.transform.Translate (0, -risenDistance, 0);
+		risenDistance = 0;
+		launchFrame = 0;
 		pe.emit = false;
-		zbing=0;
-		ct=0;
-		pt=0;
-		ctt=0;
+		readyingFrames=0;
+		countdownTime=0;
+		lastTickTime=0;
+		tickCount=0;
 		Debug.Log ("----------------");
 	}
 }

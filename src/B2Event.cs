@@ -2,11 +2,11 @@ using UnityEngine;
 using System.Collections;
 
 public class B2Event : MonoBehaviour {
-	private GameObject zhutuiqi;//推进器
-	private GameObject hj, tyt; //火箭 太阳帆
+	private GameObject mainThruster;//推进器
+	private GameObject rocket, tyt; //火箭 太阳帆
 	private GameObject t1, t2, t3, t4; //推进器
 	private GameObject j1, j2, z1, z2; //火箭
-	private GameObject sz; //神州
+	private GameObject shenzhou; //神州
 	public ParticleSystem ps;
 	public ParticleSystem tytps;
 	public ParticleSystem rezhang;
@@ -20,7 +20,7 @@ public class B2Event : MonoBehaviour {
 	/// Static flag that other code sets; Update calls reset once and clears it.
 	/// </summary>
 	public static bool resets;
-	private int tytjishi = 0;
+	private int tytFrames = 0;
 	/// <summary>
 	/// Stage order 0 to 6. Each button acts only on the stage before its own, so the steps must run
 	/// in order.
@@ -33,18 +33,18 @@ public class B2Event : MonoBehaviour {
 	private float size = 3.6f;
 	// Use this for initialization
 	void Start () {
-		zhutuiqi = B2Find ("hj", this.gameObject.transform).FindChild ("zhutuiqi").gameObject;
-		hj = B2Find ("huojian",this.gameObject.transform).FindChild ("hj").gameObject;
+		mainThruster = B2Find ("hj", this.gameObject.transform).FindChild ("zhutuiqi").gameObject;
+		rocket = B2Find ("huojian",this.gameObject.transform).FindChild ("hj").gameObject;
 		tyt = B2Find ("hj", this.gameObject.transform).FindChild("DT").gameObject;
-		t1 = zhutuiqi.transform.FindChild ("polySurface21366").gameObject;
-		t2 = zhutuiqi.transform.FindChild ("polySurface22139").gameObject;
-		t3 = zhutuiqi.transform.FindChild ("polySurface22140").gameObject;
-		t4 = zhutuiqi.transform.FindChild ("polySurface22141").gameObject;
-		j1 = hj.transform.FindChild ("1ji").gameObject;
-		j2 = hj.transform.FindChild ("er-01").gameObject;
-		z1 = hj.transform.FindChild ("______001").gameObject;
-		z2 = hj.transform.FindChild ("______002").gameObject;
-		sz = B2Find ("b2",this.gameObject.transform).FindChild ("shenzhou").gameObject;
+		t1 = mainThruster.transform.FindChild ("polySurface21366").gameObject;
+		t2 = mainThruster.transform.FindChild ("polySurface22139").gameObject;
+		t3 = mainThruster.transform.FindChild ("polySurface22140").gameObject;
+		t4 = mainThruster.transform.FindChild ("polySurface22141").gameObject;
+		j1 = rocket.transform.FindChild ("1ji").gameObject;
+		j2 = rocket.transform.FindChild ("er-01").gameObject;
+		z1 = rocket.transform.FindChild ("______001").gameObject;
+		z2 = rocket.transform.FindChild ("______002").gameObject;
+		shenzhou = B2Find ("b2",this.gameObject.transform).FindChild ("shenzhou").gameObject;
 		ps = B2Find ("huojian",this.gameObject.transform).FindChild ("ps").GetComponent<ParticleSystem>();
 		tytps = tyt.transform.FindChild ("tytps").GetComponent<ParticleSystem>();
 		rezhang = tyt.transform.FindChild ("rezhang").GetComponent<ParticleSystem>();
@@ -71,7 +71,7 @@ public class B2Event : MonoBehaviour {
 		jv2 = j2.transform.localPosition;
 		zv1 = z1.transform.localPosition;
 		zv2 = z2.transform.localPosition;
-		szv = sz.transform.localPosition;
+		szv = shenzhou.transform.localPosition;
 		tytv = tyt.transform.localPosition;
 		resets = false;
 		rezhang.Stop ();
@@ -136,14 +136,14 @@ public class B2Event : MonoBehaviour {
 		if (turn == 1) {
 			// Counted in frames: the panel slides for 19 frames, its particles stop at frame 30,
 			// and its smoke stops after frame 60.
-			tytjishi++;
-			if(tytjishi < 20){
+			tytFrames++;
+			if(tytFrames < 20){
 				tyt.transform.Translate(0,0,-0.1f);
 			}
-			if(tytjishi==30){
+			if(tytFrames==30){
 				rezhang.Stop ();
 			}
-			if(tytjishi>60){
+			if(tytFrames>60){
 				tytps.Stop();
 			}
 		} 
@@ -162,13 +162,13 @@ public class B2Event : MonoBehaviour {
 		if (turn == 5) {
 			if (size < 15.08f) {
 				size +=0.066f;
-				sz.transform.localScale = new Vector3(size,size,size);
+				shenzhou.transform.localScale = new Vector3(size,size,size);
 			}
 			// At full size, stage 6 is entered once, so the unfold animation and its sound start
 			// only once.
 			if(size >= 15.08f){
 				turn = 6;
-				sz.animation.Play("zhankai");
+				shenzhou.animation.Play("zhankai");
 				ButtonEvent.PlaySound(zzs,1,1f,false);
 			}
 		}
@@ -239,7 +239,7 @@ public class B2Event : MonoBehaviour {
 	/// </summary>
 	public void reset(){
 		turn = 0;
-		sz.animation.Play("shou");
+		shenzhou.animation.Play("shou");
 		tytps.Stop ();
 		rezhang.Stop ();
 		ps.Play ();
@@ -271,8 +271,8 @@ public class B2Event : MonoBehaviour {
 		j1.rigidbody.isKinematic=true;
 		j2.rigidbody.isKinematic=true;
 		tyt.rigidbody.isKinematic = true;
-		tytjishi = 0;
+		tytFrames = 0;
 		size=0.018f;
-		sz.transform.localScale=new Vector3(size,size,size);
+		shenzhou.transform.localScale=new Vector3(size,size,size);
 	}
 }

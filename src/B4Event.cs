@@ -3,9 +3,9 @@ using System.Collections;
 
 public class B4Event : MonoBehaviour {
 	public static bool resets=false;
-	private GameObject fhc; //防护舱
-	private GameObject jls;//机械手
-	private GameObject szc; //神舟
+	private GameObject shieldCabin; //防护舱
+	private GameObject robotArm;//机械手
+	private GameObject capsule; //神舟
 	private Vector3 p1;
 	private Vector3 p2;
 	private Vector3 p3;
@@ -13,7 +13,7 @@ public class B4Event : MonoBehaviour {
 	/// Vertical position of the capsule. The thresholds below trigger effects and sounds as it
 	/// falls from -0.4 toward about -178.
 	/// </summary>
-	private float speedPostion=-0.4f;
+	private float descentPosition=-0.4f;
 	private float addSpeed;
 	public ParticleSystem pen;
 	public ParticleSystem pen2;
@@ -28,15 +28,15 @@ public class B4Event : MonoBehaviour {
 	/// <summary>
 	/// Static, so Return can start the sequence without an instance; Reset clears it.
 	/// </summary>
-	private static bool fh = false;
+	private static bool isReturning = false;
 	// Use this for initialization
 	void Start () {	
-		szc = ARStage.MainActor.MainModel.transform.FindChild ("shenzhouchai3").gameObject;
-		fhc = B4Find("polySurface5",szc.transform).FindChild("polySurface12").gameObject;
-		jls = szc.transform.FindChild("pSphere1").gameObject;
-		pen = B4Find("Cylinder",szc.transform).FindChild("pen").GetComponent<ParticleSystem>();
-		pen2 = B4Find("Cylinder",szc.transform).FindChild("Pen2").GetComponent<ParticleSystem>();
-		huo = B4Find("Cylinder",szc.transform).FindChild("huo").GetComponent<ParticleSystem>();
+		capsule = ARStage.MainActor.MainModel.transform.FindChild ("shenzhouchai3").gameObject;
+		shieldCabin = B4Find("polySurface5",capsule.transform).FindChild("polySurface12").gameObject;
+		robotArm = capsule.transform.FindChild("pSphere1").gameObject;
+		pen = B4Find("Cylinder",capsule.transform).FindChild("pen").GetComponent<ParticleSystem>();
+		pen2 = B4Find("Cylinder",capsule.transform).FindChild("Pen2").GetComponent<ParticleSystem>();
+		huo = B4Find("Cylinder",capsule.transform).FindChild("huo").GetComponent<ParticleSystem>();
 		StaticEventHJ.b4Return += Return;
 		if (d1 == null) {
 			string pre=Global.ModelPrePath + ARStage.MainActor.path;
@@ -44,11 +44,11 @@ public class B4Event : MonoBehaviour {
 				StartCoroutine(loadSound(pre+i+".mp3",i));
 			}
 		}
-		p1 = fhc.transform.localPosition;
-		p2 = jls.transform.localPosition;
-		p3 = szc.transform.localPosition;
+		p1 = shieldCabin.transform.localPosition;
+		p2 = robotArm.transform.localPosition;
+		p3 = capsule.transform.localPosition;
 		resets = false;
-		fh = false;
+		isReturning = false;
 		t1 = true;
 		t2 = true;
 		t3 = true;
@@ -96,7 +96,7 @@ public class B4Event : MonoBehaviour {
 	}
 
 	public static void Return(){
-		fh = true;
+		isReturning = true;
 	}
 	// Update is called once per frame
 	void Update () {
@@ -104,37 +104,37 @@ public class B4Event : MonoBehaviour {
 			Reset ();
 			resets = false;
 		}
-		if (fh) {
+		if (isReturning) {
 			// Acceleration per frame, capped at 0.5. The cap is reached after 100 frames.
 			addSpeed += 0.005f;
 			if(addSpeed>= 0.5){
 				addSpeed=0.5f;
 			}
 			// Descent stops once the position passes below -178.
-			if(speedPostion >= -178){
-				speedPostion -= addSpeed;
+			if(descentPosition >= -178){
+				descentPosition -= addSpeed;
 			}
 			// Sounds wait for their clip to load; a step whose clip arrives after its threshold is
 			// passed still plays later, because the latch stays true.
-			if(speedPostion <= -0.41f && d1 != null && t1){
+			if(descentPosition <= -0.41f && d1 != null && t1){
 				ButtonEvent.PlaySound(d1,1,1f,false);
 				huo.Play ();
 				t1 = false;
 			}
-			if(speedPostion <=-70 && d2 != null && t2 && d2!=null){
+			if(descentPosition <=-70 && d2 != null && t2 && d2!=null){
 				ButtonEvent.PlaySound(d2,1,1f,false);
 				t2 = false;
-				if(jls.animation.isPlaying==false){
-					jls.animation.Play ("JLS",PlayMode.StopAll);
+				if(robotArm.animation.isPlaying==false){
+					robotArm.animation.Play ("JLS",PlayMode.StopAll);
 				}
 			}
-			if(speedPostion <= -95 && t5){
-				jls.animation.Stop ("JLS");
+			if(descentPosition <= -95 && t5){
+				robotArm.animation.Stop ("JLS");
 				t5 = false;
 			}
-			if(speedPostion <= -125){
+			if(descentPosition <= -125){
 				// Past -125, the arm moves 6 units down every frame.
-				jls.transform.Translate (Vector3.up*-6);
+				robotArm.transform.Translate (Vector3.up*-6);
 				if(d3 != null && t3){
 					pen2.Play ();
 					ButtonEvent.PlaySound(d3,1,1f,false);
@@ -143,7 +143,7 @@ public class B4Event : MonoBehaviour {
 				huo.Stop ();
 			}
 			// From -140 to -150, the second jet stops and the main jet starts.
-			if(speedPostion < -140 && speedPostion > -150){
+			if(descentPosition < -140 && descentPosition > -150){
 				if(pen2.isPlaying==true){
 					pen2.Stop ();
 				}
@@ -151,25 +151,25 @@ public class B4Event : MonoBehaviour {
 					pen.Play ();
 				}
 			}
-			if(speedPostion <= -160 && d4 != null && t4){
+			if(descentPosition <= -160 && d4 != null && t4){
 				ButtonEvent.PlaySound(d4,1,1f,false);
 				t4 = false;
 			}
-			if(speedPostion <= -170){
+			if(descentPosition <= -170){
 				// Four seconds after passing -170, the main jet stops.
 				time+=Time.deltaTime;
 				if(time >= 4){
 					pen.Stop();
 				}
 			}
-			szc.transform.localPosition = new Vector3(0, speedPostion, 0);
+			capsule.transform.localPosition = new Vector3(0, descentPosition, 0);
 		}
 	}
 	public void Reset(){ 
-		szc.transform.localPosition = p3;
-		jls.transform.localPosition = p2;
-		fhc.transform.localPosition = p1;
-		jls.animation.Play ("JLS0",PlayMode.StopAll);
+		capsule.transform.localPosition = p3;
+		robotArm.transform.localPosition = p2;
+		shieldCabin.transform.localPosition = p1;
+		robotArm.animation.Play ("JLS0",PlayMode.StopAll);
 		ButtonEvent.stopAllSounds ();
 		if (pen.isPlaying == true) {
 			pen.Stop();
@@ -180,9 +180,9 @@ public class B4Event : MonoBehaviour {
 		if(huo.isPlaying == true){
 			huo.Stop ();
 		}
-		speedPostion = -0.4f;
+		descentPosition = -0.4f;
 		addSpeed = 0;
-		fh = false;
+		isReturning = false;
 		t1 = true;
 		t2 = true;
 		t3 = true;

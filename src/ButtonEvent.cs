@@ -30,7 +30,7 @@ public class ButtonEvent : MonoBehaviour {
 	public GameObject LockGameObj;
 
 	//主模型的Transform
-	private Transform mainMoel;
+	private Transform mainModel;
 	//AR场景中的GameObject
 	private Transform arGround;
 	//AR场景中的摄像机
@@ -121,7 +121,7 @@ public class ButtonEvent : MonoBehaviour {
 		//存储物体
 		Global.Lockobj.Add (LockGameObj.name,LockGameObj);
 		Global.ResetBtn [ResetButton.name] = ResetButton;
-		UIEventListener.Get (ResetButton).onPress = StringScenenReset;
+		UIEventListener.Get (ResetButton).onPress = StringSceneReset;
 
 
 	}
@@ -138,13 +138,13 @@ public class ButtonEvent : MonoBehaviour {
 		{
 			yield break;
 		}
-		InitManualsBtnListner ();
+		InitManualsBtnListener ();
 		HandleManualStart ();
 		yield return 0;
 	}
 	
 	
-	private void InitManualsBtnListner()
+	private void InitManualsBtnListener()
 	{
 		UIEventListener.Get(Btn_Manual_01).onClick = ClickManual01;
 		UIEventListener.Get(Btn_Manual_02).onClick = ClickManual02;
@@ -258,9 +258,9 @@ public class ButtonEvent : MonoBehaviour {
         UIEventListener.Get(LeftButtons[2]).onPress = SpeakDescription;
 
 		//监听右侧按钮事件
-        UIEventListener.Get(RightButtons[0]).onPress = AnimatClawEvent;
-        UIEventListener.Get(RightButtons[1]).onPress = AnimatHowlEvent;
-        UIEventListener.Get(RightButtons[2]).onPress = AnimatFlyEvent;
+        UIEventListener.Get(RightButtons[0]).onPress = AnimateClawEvent;
+        UIEventListener.Get(RightButtons[1]).onPress = AnimateHowlEvent;
+        UIEventListener.Get(RightButtons[2]).onPress = AnimateFlyEvent;
         UIEventListener.Get(RightButtons[3]).onPress = UpEvent;
         UIEventListener.Get(RightButtons[4]).onPress = DownEvent;
         UIEventListener.Get(RightButtons[5]).onPress = LeftEvent;
@@ -268,7 +268,7 @@ public class ButtonEvent : MonoBehaviour {
         UIEventListener.Get(RightButtons[7]).onPress = FlightEvent;
         UIEventListener.Get(RightButtons[8]).onPress = ShipEvent;
         UIEventListener.Get(RightButtons[9]).onPress = CarDriveEvent;
-        UIEventListener.Get(RightButtons[10]).onPress = MilitaryFireEvet;
+        UIEventListener.Get(RightButtons[10]).onPress = MilitaryFireEvent;
 
 
 		//监听锁住屏幕
@@ -323,36 +323,36 @@ public class ButtonEvent : MonoBehaviour {
 
 		if (ARStage.MainActor != null) {
 				//获取主模型的Transform
-				mainMoel = ARStage.MainActor.MainModel.transform;
+				mainModel = ARStage.MainActor.MainModel.transform;
 				//将主模型变为摄像机的子集
-				mainMoel.parent = cusCamera.transform;
+				mainModel.parent = cusCamera.transform;
 				//将AR场景中的摄像机的显示层设置0
 				arCamera.GetComponent<Camera> ().cullingMask = 0;
 				if (ARStage.MainActor.interact != INTERACT.RADOM &&
 			    ARStage.MainActor.interact != INTERACT.AND) {
-						if (mainMoel.name == "100(Clone)") {
-							mainMoel.localPosition = new Vector3 (0, -1000, 1000);
-							mainMoel.localRotation = Quaternion.Euler (-26, 1.3f, 1.4f);
+						if (mainModel.name == "100(Clone)") {
+							mainModel.localPosition = new Vector3 (0, -1000, 1000);
+							mainModel.localRotation = Quaternion.Euler (-26, 1.3f, 1.4f);
 						} else {
-							mainMoel.localPosition = new Vector3 (0, 0, 650);
-							mainMoel.localRotation = Quaternion.Euler (-90f, 0, 0);
+							mainModel.localPosition = new Vector3 (0, 0, 650);
+							mainModel.localRotation = Quaternion.Euler (-90f, 0, 0);
 						}
 
 						// Doubles the model's current scale on each lock.
-						mainMoel.localScale = new Vector3 (mainMoel.localScale.x * 2, mainMoel.localScale.y * 2, mainMoel.localScale.z * 2);
+						mainModel.localScale = new Vector3 (mainModel.localScale.x * 2, mainModel.localScale.y * 2, mainModel.localScale.z * 2);
 
 				} else {
-						mainMoel.localPosition = new Vector3 (-20, -1000, 4000);
-						mainMoel.localRotation = Quaternion.Euler (15, -180f, 0);
+						mainModel.localPosition = new Vector3 (-20, -1000, 4000);
+						mainModel.localRotation = Quaternion.Euler (15, -180f, 0);
 						if (ARStage.MainActor.interact == INTERACT.AND) {
-								mainMoel.localScale = new Vector3 (2000f, 2000f, 2000f);
+								mainModel.localScale = new Vector3 (2000f, 2000f, 2000f);
 						}
 						//隐藏AR GameObject
 						arGround.gameObject.SetActive (false);
 
 
 					// This runs after the AND case, so the 2000 scale becomes 6000.
-					mainMoel.localScale = new Vector3 (mainMoel.localScale.x*3, mainMoel.localScale.y*3, mainMoel.localScale.z*3);
+					mainModel.localScale = new Vector3 (mainModel.localScale.x*3, mainModel.localScale.y*3, mainModel.localScale.z*3);
 				}
 
 
@@ -435,7 +435,7 @@ public class ButtonEvent : MonoBehaviour {
 		}
 		
 		
-		private void StringScenenReset(GameObject obj, bool state) {
+		private void StringSceneReset(GameObject obj, bool state) {
 		ARStage.state = 0;
 		//播放走者围着瓶子走声音
 		PlaySound (ARStage.MainActor.stringStep.OneStepAC, 1, 1f, false);
@@ -447,7 +447,7 @@ public class ButtonEvent : MonoBehaviour {
 		
 //右侧按钮组事件
 	    private
-        void AnimatClawEvent(GameObject obj, bool state) {
+        void AnimateClawEvent(GameObject obj, bool state) {
         ARStage.allowTouch = false;
 
 			Debug.Log("++++++++LongWalk++++++++++++++++++++++++++++"+ state);
@@ -485,7 +485,7 @@ public class ButtonEvent : MonoBehaviour {
 
 
         private
-        void AnimatHowlEvent(GameObject obj, bool state) {
+        void AnimateHowlEvent(GameObject obj, bool state) {
 			ARStage.hasTarget = false;
 			
 			Debug.Log ("--------------------------------->State:" + state);
@@ -503,7 +503,7 @@ public class ButtonEvent : MonoBehaviour {
 		}
 
 		private
-        void AnimatFlyEvent(GameObject obj, bool state) {
+        void AnimateFlyEvent(GameObject obj, bool state) {
 		}
 
 //上升
@@ -604,15 +604,15 @@ public class ButtonEvent : MonoBehaviour {
 
 
 		//播放动画
-		void StartPlayAnimation(string AnimaName)
+		void StartPlayAnimation(string animationName)
 		{
 				// Guarded by IsPlaying so the clip and machine sound restart only after the
 				// previous play has ended.
-				if (!ARStage.MainActor.MainModel.animation.IsPlaying(AnimaName)) {
+				if (!ARStage.MainActor.MainModel.animation.IsPlaying(animationName)) {
 						//停止播放读书之前的声音
 						stopAllSounds ();
 						Debug.Log ("----------->Car is playiny");
-						ARStage.MainActor.MainModel.animation.Play (AnimaName, PlayMode.StopAll);
+						ARStage.MainActor.MainModel.animation.Play (animationName, PlayMode.StopAll);
 						if(ARStage.MainActor.function.MachineSound!=null)
 						{
 							Debug.Log ("----------->Sound  Car is playiny");
@@ -627,7 +627,7 @@ public class ButtonEvent : MonoBehaviour {
 
 	  //军事手册
 		private
-        void MilitaryFireEvet(GameObject obj, bool state) {
+        void MilitaryFireEvent(GameObject obj, bool state) {
 		ARStage.hasTarget = false;
 		// Acts on press only; the particle child is hidden again one second later by WaitPlayStop.
 		if (state) {

@@ -6,10 +6,10 @@ public class DestroyParticle : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		// The object destroys itself 4 seconds after it starts, whatever it holds.
-		StartCoroutine (WaitDetroyObject ());
+		StartCoroutine (WaitDestroyObject ());
 	}
 	
-	IEnumerator WaitDetroyObject()
+	IEnumerator WaitDestroyObject()
 	{
 		yield return new WaitForSeconds(4);
 		Destroy (gameObject);

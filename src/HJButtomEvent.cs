@@ -15,7 +15,7 @@ public class HJButtomEvent : MonoBehaviour {
 		UIEventListener.Get(HJBtn[4]).onClick=ThreeStepBtn;
 		UIEventListener.Get(HJBtn[5]).onClick=FourStepBtn;
 		UIEventListener.Get(HJBtn[6]).onClick=FiveStepBtn;
-		UIEventListener.Get(HJBtn[7]).onClick=RuturnBtn;
+		UIEventListener.Get(HJBtn[7]).onClick=ReturnBtn;
 
 	}
 
@@ -65,7 +65,7 @@ public class HJButtomEvent : MonoBehaviour {
 		}
 
 	//返回
-		void RuturnBtn(GameObject bn)
+		void ReturnBtn(GameObject bn)
 	{
 			StaticEventHJ.Return ();
 		}

@@ -12,7 +12,7 @@ public class MarkerBehaviour : MarkerAbstractBehaviour
 
 public class MaskOutBehaviour : MaskOutAbstractBehaviour
 {
-    #region UNTIY_MONOBEHAVIOUR_METHODS
+    #region UNITY_MONOBEHAVIOUR_METHODS
     void Start()
     {
         if (QCARRuntimeUtilities.IsQCAREnabled())
@@ -33,7 +33,7 @@ public class MaskOutBehaviour : MaskOutAbstractBehaviour
             }
         }
     }
-    #endregion // UNTIY_MONOBEHAVIOUR_METHODS
+    #endregion // UNITY_MONOBEHAVIOUR_METHODS
 }
 public class MultiTargetBehaviour : MultiTargetAbstractBehaviour
 {
@@ -123,7 +123,7 @@ public class WireframeTrackableEventHandler : MonoBehaviour, ITrackableEventHand
     
     #endregion // PRIVATE_MEMBER_VARIABLES
     
-    #region UNTIY_MONOBEHAVIOUR_METHODS
+    #region UNITY_MONOBEHAVIOUR_METHODS
     
     void Start()
     {
@@ -132,7 +132,7 @@ public class WireframeTrackableEventHandler : MonoBehaviour, ITrackableEventHand
             mTrackableBehaviour.RegisterTrackableEventHandler(this);
     }
     
-    #endregion // UNTIY_MONOBEHAVIOUR_METHODS
+    #endregion // UNITY_MONOBEHAVIOUR_METHODS
 
     #region PUBLIC_METHODS
     

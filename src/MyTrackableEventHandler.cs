@@ -12,7 +12,7 @@ public class MyTrackableEventHandler : MonoBehaviour,
     private TrackableBehaviour mTrackableBehaviour;
 	ARActor actor;
     #endregion // PRIVATE_MEMBER_VARIABLES
-    #region UNTIY_MONOBEHAVIOUR_METHODS
+    #region UNITY_MONOBEHAVIOUR_METHODS
 	
     void Start()
     {
@@ -22,7 +22,7 @@ public class MyTrackableEventHandler : MonoBehaviour,
             mTrackableBehaviour.RegisterTrackableEventHandler(this);
         }
     }
-    #endregion // UNTIY_MONOBEHAVIOUR_METHODS
+    #endregion // UNITY_MONOBEHAVIOUR_METHODS
 	
 	#region PUBLIC_METHODS
 

@@ -85,7 +85,7 @@ public class SAI : MonoBehaviour {
                 // "x3.unity3d" and the sound is "x3.mp3".
                 int i = UnityEngine.Random.Range(1, 6);
                 fullpath = Global.ModelPrePath + ara.path + ara.otherName + i.ToString() + ".unity3d";
-				// For RADOM, soundPath is a whole mp3 file and LoadRADOMResouce loads it as it is.
+				// For RADOM, soundPath is a whole mp3 file and LoadRADOMResource loads it as it is.
 				// Other kinds get a folder prefix.
 				soundPath = Global.ModelPrePath + ara.path + ara.otherName + i.ToString()+".mp3";
                 Debug.Log("--------=====++++++++>randomModel"+i.ToString());
@@ -94,18 +94,18 @@ public class SAI : MonoBehaviour {
 			switch(ara.interact)
 			{
 				case INTERACT.AND:
-					LoadANDResouce(soundPath);
+					LoadANDResource(soundPath);
 					break;
 				case INTERACT.STRING:
-					LoadSTRINGResouce(soundPath);
+					LoadSTRINGResource(soundPath);
 					break;
 				case INTERACT.ALONE:
 					break;
 				case INTERACT.OTHER:
-					LoadOTHERResouce(soundPath);
+					LoadOTHERResource(soundPath);
 					break;
 				case INTERACT.RADOM:
-					LoadRADOMResouce(soundPath);
+					LoadRADOMResource(soundPath);
                     // Clips are stored on ara.function and are not cleared when the actor is torn
                     // down, so later shows replay the stored clip.
                     if (ara.function.Narrate == null)
@@ -123,13 +123,13 @@ public class SAI : MonoBehaviour {
 					break;
 			}
         }
-        catch(System.Exception e2)
+        catch(System.Exception e)
         {
-            NGUIDebug.Log(e2.ToString());
+            NGUIDebug.Log(e.ToString());
         }
 	}
 	
-	void LoadANDResouce(string soundPath)
+	void LoadANDResource(string soundPath)
 	{
 		// Each sound is fetched only while its slot on the Function is still empty.
 		if(ara.function.Chinese == null)
@@ -145,7 +145,7 @@ public class SAI : MonoBehaviour {
 	}
 	
 	
-	void LoadSTRINGResouce(string soundPath)
+	void LoadSTRINGResource(string soundPath)
 	{
 		
 		if(ara.function.Narrate == null)
@@ -188,12 +188,12 @@ public class SAI : MonoBehaviour {
         StartCoroutine(WaitSetA2ObjActive(1.5f));
 	}
 	
-	void LoadALONEResouce(string path)
+	void LoadALONEResource(string path)
 	{
 		
 	}
 	
-	void LoadRADOMResouce(string path)
+	void LoadRADOMResource(string path)
 	{
 
 		if(ara.function.Song == null)
@@ -202,7 +202,7 @@ public class SAI : MonoBehaviour {
 		}
 	}
 	
-	void LoadOTHERResouce(string soundPath)
+	void LoadOTHERResource(string soundPath)
 	{
 		
 		if(ara.function.Song == null)
@@ -214,7 +214,7 @@ public class SAI : MonoBehaviour {
 		{
 			ButtonEvent.PlaySound(ara.function.Song, 1, 1, true);
 		}
-		foreach(ScenenStepFinerEvent sfe in ara.stepFineerEvents)
+		foreach(ScenenStepFinerEvent sfe in ara.stepFingerEvents)
 		{
 			if(sfe.stepSound == null && sfe.stepSoundName != null)
 			{
@@ -266,14 +266,14 @@ public class SAI : MonoBehaviour {
 		}
 	}
 	
-	void LoadFingerEventSound(string fingeSoundPath)
+	void LoadFingerEventSound(string fingerSoundPath)
 	{
 		foreach(FingerEvent fe in ara.fingerEvents)
 		{
-			// soundNane is appended to the folder path as a file name.
-			if(fe.sound == null && fe.soundNane != null)
+			// soundName is appended to the folder path as a file name.
+			if(fe.sound == null && fe.soundName != null)
 			{
-				StartCoroutine(loadSound(fingeSoundPath + fe.soundNane , fe));
+				StartCoroutine(loadSound(fingerSoundPath + fe.soundName , fe));
 			}
 		}
 	}
@@ -284,13 +284,13 @@ public class SAI : MonoBehaviour {
 		{	
 			case KIND.ANIMAL:
 	
-			if (ara.exisHowlAudio  && 
+			if (ara.hasHowlAudio  && 
 				ara.function.Howl == null)
 			{
 				StartCoroutine(loadSound(soundPath + "Howl.mp3", ara.function, 5));
 			}
 			
-			if (ara.exisClawAudio &&
+			if (ara.hasClawAudio &&
 				ara.function.Claw == null)
 			{	
 				StartCoroutine(loadSound(soundPath + "Claw.mp3", ara.function, 4));
@@ -362,18 +362,18 @@ public class SAI : MonoBehaviour {
 				ss.OneStepAC = sound.audioClip;
 				break;
 			case 2:
-				ss.TwoSetpAC = sound.audioClip;
+				ss.TwoStepAC = sound.audioClip;
 				break;
 			case 3:
-				ss.ThreeSetpAC = sound.audioClip;
+				ss.ThreeStepAC = sound.audioClip;
 				break;
 			case 4:
-				ss.FourSetpAC = sound.audioClip;
+				ss.FourStepAC = sound.audioClip;
 				break;
 			
 			case 5:
 				
-				ss.FiveSetpAC = sound.audioClip;
+				ss.FiveStepAC = sound.audioClip;
 				break;
 			
 			case 6:
@@ -397,7 +397,7 @@ public class SAI : MonoBehaviour {
 		yield return soundWWW;
 		
         // 1 Narrate, 2 Chinese, 3 English, 4 Claw, 5 Howl, 6 MachineSound, 7 Song.
-        // LoadRADOMResouce passes 6, so its clip goes into MachineSound.
+        // LoadRADOMResource passes 6, so its clip goes into MachineSound.
         switch (i)
         {
             case 1:
@@ -433,21 +433,21 @@ public class SAI : MonoBehaviour {
 	}
 	
 	
-	void PlayAnimation(string animaName)
+	void PlayAnimation(string animationName)
     {
 		if(ara.MainModel)
 		{
-	        AnimationState state = ara.MainModel.animation[animaName];
+	        AnimationState state = ara.MainModel.animation[animationName];
 	        if (state == null)
 	        {
 	            return;
 	        }
 	        // A clip that is already playing is not restarted. Otherwise it crossfades over 0.2 s
 	        // and then loops.
-	        if (!ara.MainModel.animation.IsPlaying(animaName))
+	        if (!ara.MainModel.animation.IsPlaying(animationName))
 	        {
-	            ara.MainModel.animation.CrossFade(animaName, 0.2f, PlayMode.StopSameLayer);
-	            ara.MainModel.animation[animaName].wrapMode = WrapMode.Loop;
+	            ara.MainModel.animation.CrossFade(animationName, 0.2f, PlayMode.StopSameLayer);
+	            ara.MainModel.animation[animationName].wrapMode = WrapMode.Loop;
 	        }
 		}
 

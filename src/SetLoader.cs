@@ -66,9 +66,9 @@ public partial class SetLoader : MonoBehaviour {
 		string dataName=MainThread.DataBaseName;
 		// Example: name "B1" gives ".../B1/B1.xml" for the tracker and ".../B1/B1set.xml" for the
 		// model description.
-		if(dataName!=string.Empty&&!currentDataSets.Contains((object)dataName)){
-			string dataPath=Global.DataSetsPath+dataName.ToString()+"/"+dataName.ToString()+".xml";
-			loadXML(Global.DataSetsPath+dataName.ToString()+"/",dataName);
+		if(dataName!=string.Empty&&!currentDataSets.Contains(dataName)){
+			string dataPath=Global.DataSetsPath+dataName+"/"+dataName+".xml";
+			loadXML(Global.DataSetsPath+dataName+"/",dataName);
 			// dspath must be set before the delegate is queued, because Update reads it when it
 			// dequeues the entry.
 			lock(LoadTrackerQueue){
@@ -97,33 +97,33 @@ public partial class SetLoader : MonoBehaviour {
 			XmlNode root=xmlDoc.DocumentElement;
 			// The loop casts each child to XmlElement, so a comment or text node among the
 			// children throws.
-			foreach (XmlElement xl in root.ChildNodes) {
+			foreach (XmlElement actorNode in root.ChildNodes) {
 				ARActor actor=new ARActor();
-				actor.name=xl.GetAttribute("name");
+				actor.name=actorNode.GetAttribute("name");
 				actor.type=ACTOR_TYPE.MODEL;
 				// When otherPath is given, the model folder is otherPath instead of the actor
 				// name, and otherName keeps it.
-				if(xl.GetAttribute("otherPath")!=null&&xl.GetAttribute("otherPath")!=string.Empty){
-				    actor.path=path+xl.GetAttribute("otherPath")+"/";
-					actor.otherName = xl.GetAttribute("otherPath").ToString();
+				if(actorNode.GetAttribute("otherPath")!=null&&actorNode.GetAttribute("otherPath")!=string.Empty){
+				    actor.path=path+actorNode.GetAttribute("otherPath")+"/";
+					actor.otherName = actorNode.GetAttribute("otherPath");
 				}else{
 					actor.path=path+actor.name+"/";
 				}
-				if(xl.GetAttribute("interact")!=null&&xl.GetAttribute("interact")!=string.Empty){
+				if(actorNode.GetAttribute("interact")!=null&&actorNode.GetAttribute("interact")!=string.Empty){
 					// Enum.Parse throws on an unknown value, which stops the whole file from
 					// loading.
-					actor.interact=(INTERACT)System.Enum.Parse(typeof(INTERACT),xl.GetAttribute("interact"));
+					actor.interact=(INTERACT)System.Enum.Parse(typeof(INTERACT),actorNode.GetAttribute("interact"));
 				}
-				if(xl.GetAttribute("kind")!=null&&xl.GetAttribute("kind")!=string.Empty){
-					actor.kind=(KIND)System.Enum.Parse(typeof(KIND),xl.GetAttribute("kind"));
+				if(actorNode.GetAttribute("kind")!=null&&actorNode.GetAttribute("kind")!=string.Empty){
+					actor.kind=(KIND)System.Enum.Parse(typeof(KIND),actorNode.GetAttribute("kind"));
 				}
-				if(xl.GetAttribute("stateNum")!=null&&xl.GetAttribute("stateNum")!=string.Empty){
-					actor.stateAllNum=int.Parse(xl.GetAttribute("stateNum"));
+				if(actorNode.GetAttribute("stateNum")!=null&&actorNode.GetAttribute("stateNum")!=string.Empty){
+					actor.stateAllNum=int.Parse(actorNode.GetAttribute("stateNum"));
 				}
-				if(xl.GetAttribute("className")!=null&&xl.GetAttribute("className")!=string.Empty){
-					actor.andClassName = xl.GetAttribute("className");
+				if(actorNode.GetAttribute("className")!=null&&actorNode.GetAttribute("className")!=string.Empty){
+					actor.andClassName = actorNode.GetAttribute("className");
 				}
-				actor.mainModelName=xl.GetAttribute("mainModel");
+				actor.mainModelName=actorNode.GetAttribute("mainModel");
 				// A missing mainModel attribute reads as an empty string, so the actor name is
 				// used instead.
 				if(actor.mainModelName==string.Empty){
@@ -131,72 +131,72 @@ public partial class SetLoader : MonoBehaviour {
 				}
 				// Counts the "class" children only; other element names are not counted.
 				int count=0;
-				foreach (XmlElement xl1 in xl.ChildNodes) {
-					switch(xl1.Name){
+				foreach (XmlElement child in actorNode.ChildNodes) {
+					switch(child.Name){
 					case "class":
-						if(xl1.GetAttribute("name").Equals("NormalAnimals")){
-							foreach(XmlElement xl2 in xl1.ChildNodes){
-								if(xl2.GetAttribute("name").Equals("HowlAudio")){
-									actor.exisHowlAudio=bool.Parse(xl2.InnerText);
+						if(child.GetAttribute("name").Equals("NormalAnimals")){
+							foreach(XmlElement property in child.ChildNodes){
+								if(property.GetAttribute("name").Equals("HowlAudio")){
+									actor.hasHowlAudio=bool.Parse(property.InnerText);
 								}
-								if(xl2.GetAttribute("name").Equals("ClawAudio")){
-									actor.exisClawAudio=bool.Parse(xl2.InnerText);
+								if(property.GetAttribute("name").Equals("ClawAudio")){
+									actor.hasClawAudio=bool.Parse(property.InnerText);
 								}
 							}
 						}
-						if(xl1.GetAttribute("name").Equals("Mechanics")){
-							foreach(XmlElement xl2 in xl1.ChildNodes){
-								if(xl2.GetAttribute("name").Equals("ParticleName")){
-									actor.ParticleName=xl2.InnerText;
+						if(child.GetAttribute("name").Equals("Mechanics")){
+							foreach(XmlElement property in child.ChildNodes){
+								if(property.GetAttribute("name").Equals("ParticleName")){
+									actor.ParticleName=property.InnerText;
 								}
 							}
 						}						
 						count++;
 						break;
 					case "button":
-						actor.buttons.Add(xl1.InnerText);
+						actor.buttons.Add(child.InnerText);
 						break;
 					case "finger":
 						FingerEvent fe=new FingerEvent();
-						fe.action=(ACTION)System.Enum.Parse(typeof(ACTION),xl1.GetAttribute("action"));
-						fe.type=(FingerType)System.Enum.Parse(typeof(FingerType),xl1.GetAttribute("type"));
+						fe.action=(ACTION)System.Enum.Parse(typeof(ACTION),child.GetAttribute("action"));
+						fe.type=(FingerType)System.Enum.Parse(typeof(FingerType),child.GetAttribute("type"));
 						// "parts" is a comma-separated list of PartOfBody names. Each entry is
 						// parsed as written, so a space or an empty entry throws.
-						string[] parts=xl1.GetAttribute("parts").Split(',');
+						string[] parts=child.GetAttribute("parts").Split(',');
 						fe.parts=new PartOfBody[parts.Length];
 						int i=0;
 						foreach (string p in parts) {
 							fe.parts[i]=(PartOfBody)System.Enum.Parse(typeof(PartOfBody),p);
 							i++;
 						}				
-						if(xl1.GetAttribute("sound")!=null&&xl1.GetAttribute("sound")!=string.Empty){
-							fe.soundNane=xl1.GetAttribute("sound");
+						if(child.GetAttribute("sound")!=null&&child.GetAttribute("sound")!=string.Empty){
+							fe.soundName=child.GetAttribute("sound");
 						}
 						actor.fingerEvents.Add(fe);
 						break;
 					case "state":
 						ScenenStepFinerEvent sfe=new ScenenStepFinerEvent();
-						sfe.step=(ScenenStateStep)System.Enum.Parse(typeof(ScenenStateStep),xl1.GetAttribute("step"));
-						sfe.type=(FingerType)System.Enum.Parse(typeof(FingerType),xl1.GetAttribute("type"));
+						sfe.step=(ScenenStateStep)System.Enum.Parse(typeof(ScenenStateStep),child.GetAttribute("step"));
+						sfe.type=(FingerType)System.Enum.Parse(typeof(FingerType),child.GetAttribute("type"));
 						// "Position" is parsed the same way, as a comma-separated list of
 						// PartOfScene names.
-						string[] parts1=xl1.GetAttribute("Position").Split(',');
-						sfe.pares=new PartOfScene[parts1.Length];
-						int i1=0;
-						foreach(string p in parts1){
-							sfe.pares[i1]=(PartOfScene)System.Enum.Parse(typeof(PartOfScene),p);
-							i1++;
+						string[] positions=child.GetAttribute("Position").Split(',');
+						sfe.parts=new PartOfScene[positions.Length];
+						int j=0;
+						foreach(string p in positions){
+							sfe.parts[j]=(PartOfScene)System.Enum.Parse(typeof(PartOfScene),p);
+							j++;
 						}
-						if(xl1.GetAttribute("stepsound")!=null&&xl1.GetAttribute("stepsound")!=string.Empty){
-							sfe.stepSoundName=xl1.GetAttribute("stepsound");
+						if(child.GetAttribute("stepsound")!=null&&child.GetAttribute("stepsound")!=string.Empty){
+							sfe.stepSoundName=child.GetAttribute("stepsound");
 						}
-						if(xl1.GetAttribute("objName")!=null&&xl1.GetAttribute("objName")!=string.Empty){
-							sfe.objName=xl1.GetAttribute("objName");
+						if(child.GetAttribute("objName")!=null&&child.GetAttribute("objName")!=string.Empty){
+							sfe.objName=child.GetAttribute("objName");
 						}
-						if(xl1.GetAttribute("resetAni")!=null&&xl1.GetAttribute("resetAni")!=string.Empty){
-							sfe.resetAni=bool.Parse(xl1.GetAttribute("resetAni"));
+						if(child.GetAttribute("resetAni")!=null&&child.GetAttribute("resetAni")!=string.Empty){
+							sfe.resetAni=bool.Parse(child.GetAttribute("resetAni"));
 						}
-						actor.stepFineerEvents.Add(sfe);
+						actor.stepFingerEvents.Add(sfe);
 						break;
 					}
 				}

@@ -23,11 +23,11 @@ public class ShotScreen_Controller : MonoBehaviour {
     string SaoQianShareUrl = ServerUrl.base_url + "userinfo/saoqian.jsp";
     
     void Start () {
-		InitWidgetsListner();
+		InitWidgetsListener();
 	}
 
 
-	void InitWidgetsListner () {
+	void InitWidgetsListener () {
 		UIEventListener.Get (Btn_ShotScreen).onClick = ClickShotScreen;
 		UIEventListener.Get (Btn_Save).onClick = ClickSave;
 		UIEventListener.Get (Btn_Share).onClick = ClickShare;

@@ -7,7 +7,7 @@ using UnityEngine;
 public class StaticEventHJ : MonoBehaviour {
 
 	//准备按键
-	public static event HJReadyHandler hjreadHandler;
+	public static event HJReadyHandler hjreadyHandler;
 	//发射按键
 	public static event HJLaunchHandler hjlaunchHandler;
 	//第一步
@@ -28,8 +28,8 @@ public class StaticEventHJ : MonoBehaviour {
 	public static void HJReady()
 	{
 				// The null check makes a click a no-op when nothing has subscribed.
-				if (hjreadHandler != null)
-						hjreadHandler ();
+				if (hjreadyHandler != null)
+						hjreadyHandler ();
 		
 	}
 

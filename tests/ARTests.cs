@@ -165,7 +165,7 @@ public class ARTests
 	{
 		Book("2", "XiaoBanDown", "farm");
 		Found("farm");
-		Until(() => ARStage.MainActor.stepFineerEvents.All(s => s.stepSound != null));
+		Until(() => ARStage.MainActor.stepFingerEvents.All(s => s.stepSound != null));
 		Assert.Contains("[audio] play song", Output);
 		Do("tap one");
 		Assert.True(Playing("windmill", "A1"));

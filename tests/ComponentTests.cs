@@ -182,9 +182,9 @@ public class ComponentTests
 		loadXML.Invoke(loader, new object[] { dir, "pets" });
 		ARActor cat = ARStage.Actors["cat"], dog = ARStage.Actors["dog"];
 		Assert.Equal(new[] { PartOfBody.HEAD, PartOfBody.TAIL }, cat.fingerEvents[0].parts);
-		Assert.Equal("x.mp3", cat.fingerEvents[0].soundNane);
-		ScenenStepFinerEvent step = cat.stepFineerEvents[0];
-		Assert.Equal(new[] { PartOfScene.ONE, PartOfScene.THREE }, step.pares);
+		Assert.Equal("x.mp3", cat.fingerEvents[0].soundName);
+		ScenenStepFinerEvent step = cat.stepFingerEvents[0];
+		Assert.Equal(new[] { PartOfScene.ONE, PartOfScene.THREE }, step.parts);
 		Assert.True(step.step == ScenenStateStep.A2 && step.objName == "door" && step.stepSoundName == "s.mp3" && step.resetAni);
 		Assert.True(cat.interact == INTERACT.AND && cat.kind == KIND.ANIMAL && cat.stateAllNum == 3 && cat.mainModelName == "cat");
 		Assert.Equal(dir + "cat/", cat.path);
