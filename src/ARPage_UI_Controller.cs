@@ -81,7 +81,7 @@ public class ARPage_UI_Controller : MonoBehaviour {
 	private void returnHomePage(GameObject bn){
 
 		Destroy(this.gameObject );
-		GameObject initial_page=(GameObject)Instantiate(HomePage_UI);
+		Instantiate(HomePage_UI);
 	}
 
 	

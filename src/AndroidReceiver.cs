@@ -20,21 +20,21 @@ public class AndroidReceiver : MonoBehaviour {
 	void AuthorLoginComplete(string plat_name){
 	
 	
-		string returnCode;
 		string user_id;
-		string figure;
+		string user_nickname;
+		string user_head_img;
 	
-		LoginUtil.GetUserInformation(out returnCode,out user_id,out figure);
+		LoginUtil.GetUserInformation(out user_id,out user_nickname,out user_head_img);
 	
-		Debug.Log ("-------------->"+plat_name+"  "+returnCode+"  "+user_id+"  "+figure);
+		Debug.Log ("-------------->"+plat_name+"  "+user_id+"  "+user_nickname+"  "+user_head_img);
 		
 		
 		switch(plat_name)
 		{
 		
-		    case "QQ":StartCoroutine(LoginController.QQLoginCommit(returnCode, user_id, figure));break;
+		    case "QQ":StartCoroutine(LoginController.QQLoginCommit(user_id, user_nickname, user_head_img));break;
 		    
-		    case "SinaWeibo":StartCoroutine(LoginController.WeiBoLoginCommit(returnCode, user_id, figure));break;
+		    case "SinaWeibo":StartCoroutine(LoginController.WeiBoLoginCommit(user_id, user_nickname, user_head_img));break;
 		    
 		}
 	
@@ -71,19 +71,19 @@ public class AndroidReceiver : MonoBehaviour {
 	}
 
 
-	void AvataChangeComplete(string avata_path){
+	void AvataChangeComplete(string avatar_path){
 	
-			Debug.Log("avata_path:...................................."+avata_path);
+			Debug.Log("avatar_path:...................................."+avatar_path);
 	
 			if(PerfectInfoController!=null){
 	
-				   PerfectInfoController.AssignIcon(avata_path);
+				   PerfectInfoController.AssignIcon(avatar_path);
 			}
 			
 			
 			if(ChangeInfoController!=null){
 			
-			 ChangeInfoController.AssignIcon(avata_path);
+			 ChangeInfoController.AssignIcon(avatar_path);
 			
 			}
 	}

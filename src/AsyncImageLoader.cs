@@ -26,9 +26,9 @@ public class AsyncImageLoader : MonoBehaviour
 		}
 		
 		//如果没有被创建，则创建游戏对象，并挂载脚本
-		GameObject ownClassOBJ = new GameObject();
-		ownClassOBJ.AddComponent<AsyncImageLoader>();
-		AsyncImageLoader.imageLoader = ownClassOBJ.GetComponent<AsyncImageLoader>();
+		GameObject loaderObject = new GameObject();
+		loaderObject.AddComponent<AsyncImageLoader>();
+		AsyncImageLoader.imageLoader = loaderObject.GetComponent<AsyncImageLoader>();
 		return AsyncImageLoader.imageLoader;
 	}
 

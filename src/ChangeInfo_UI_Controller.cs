@@ -86,13 +86,13 @@ public class ChangeInfo_UI_Controller : MonoBehaviour {
 			Debug.Log("gender change to:  male");
 			Gender=gender;
 			Btn_Male.GetComponent<UIToggle>().value=true;
-			Btn_Female.GetComponent<UIToggle>().value=!true;
+			Btn_Female.GetComponent<UIToggle>().value=false;
 			return;
 		}
 		if(gender=="female"){
 			Debug.Log("gender initialize to:");
 			Gender=gender;
-			Btn_Male.GetComponent<UIToggle>().value=!true;
+			Btn_Male.GetComponent<UIToggle>().value=false;
 			Btn_Female.GetComponent<UIToggle>().value=true;
 			return;
 		}
@@ -118,15 +118,15 @@ public class ChangeInfo_UI_Controller : MonoBehaviour {
 		//Clear
 		int type=PlayerPrefs.GetInt("login_type");
 		switch(type){
-		case 0:
+		case Login_UI_Controller.JALTAVIA_LOGIN_TYPE:
 			PlayerPrefs.DeleteKey("login_type");
 			PlayerPrefs.DeleteKey("user_name");
 			PlayerPrefs.DeleteKey("user_password");
 			break;
-		case 1:
+		case Login_UI_Controller.QQ_LOGIN_TYPE:
 			PlayerPrefs.DeleteKey("login_type");
 			break;
-		case 2:
+		case Login_UI_Controller.WEIBO_LOGIN_TYPE:
 			PlayerPrefs.DeleteKey("login_type");
 			break;
 		default:
@@ -134,13 +134,13 @@ public class ChangeInfo_UI_Controller : MonoBehaviour {
 		}
 		UserInformation.Reset();
 		Destroy(this.gameObject);
-		GameObject tmp=(GameObject)Instantiate(Login_UI);
-		AndroidReceiver.LoginController=tmp.GetComponent<Login_UI_Controller>();
+		GameObject login=(GameObject)Instantiate(Login_UI);
+		AndroidReceiver.LoginController=login.GetComponent<Login_UI_Controller>();
 	}
 	
 	private void ReturnToMe(GameObject obj){
 		Destroy(this.gameObject);
-		GameObject me_ui=(GameObject)Instantiate(MeUIPrefab);
+		Instantiate(MeUIPrefab);
 		
 	}
 	

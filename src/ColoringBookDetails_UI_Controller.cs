@@ -20,10 +20,10 @@ public class ColoringBookDetails_UI_Controller : MonoBehaviour {
 		GameObject uiroot=GameObject.FindGameObjectWithTag("UI_Root");
 		Btn_Return.GetComponent<UISprite>().SetAnchor(uiroot);
 		//监听点击事件
-		AddWidgetsListner();
+		AddWidgetsListener();
 	}
 	
-	private void AddWidgetsListner(){
+	private void AddWidgetsListener(){
 		UIEventListener.Get(Btn_Return).onClick=ClickReturn;
 		UIEventListener.Get(Btn_OpenOrDownload).onClick=ClickOpenOrDownload;
 		UIEventListener.Get(Btn_BuyBooks).onClick=ClickBuyBooks;
@@ -69,7 +69,7 @@ public class ColoringBookDetails_UI_Controller : MonoBehaviour {
 	
 	public void EnableButtonsFunction(){
 		isCheckingUpdate=false;//可以操作
-		AddWidgetsListner();//继续监听
+		AddWidgetsListener();//继续监听
 	}
 	
 	public void DisableButtonsFunction(){

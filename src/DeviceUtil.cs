@@ -14,16 +14,16 @@ public class DeviceUtil {
 		AJC_Activity.Call("toastMessage",message);
 	}
 
-	public static bool HasInstalled(string packName)
+	public static bool HasInstalled(string packageName)
 	{
 		AndroidJavaObject AJC_Activity = AJC_Unity.GetStatic<AndroidJavaObject>("currentActivity");
-		return AJC_Activity.Call<bool>("hasInstalled",packName);
+		return AJC_Activity.Call<bool>("hasInstalled",packageName);
 	}
 	//打开另一个APP
-	public static void OpenAnotherAPP(string packName, string className)
+	public static void OpenAnotherAPP(string packageName, string className)
 	{
 		AndroidJavaObject AJC_Activity = AJC_Unity.GetStatic<AndroidJavaObject>("currentActivity");
-		AJC_Activity.Call("lauchAnApp",packName,className);
+		AJC_Activity.Call("lauchAnApp",packageName,className);
 	}
 	public static void ShowLoadingDialog(string message)
 	{
@@ -78,9 +78,9 @@ public class DeviceUtil {
 		AJC_Activity.Call("pay",user_id,address,phone,ar_type,price,name);
 	}
 	
-	public static void ShowShare(string tittle, string content, string image_url, string url)
+	public static void ShowShare(string title, string content, string image_url, string url)
 	{
 		AndroidJavaObject AJC_Activity = AJC_Unity.GetStatic<AndroidJavaObject>("currentActivity");
-		AJC_Activity.Call("showShare",tittle,content,image_url,url);
+		AJC_Activity.Call("showShare",title,content,image_url,url);
 	}
 }

@@ -17,8 +17,8 @@ public class Guide_UI_Controller : MonoBehaviour {
 	private void GoToLogin(GameObject bn,bool state){
 		if(state){
 			Destroy(this.gameObject);
-			GameObject tmp=(GameObject)Instantiate(Login_UI);
-			AndroidReceiver.LoginController=tmp.GetComponent<Login_UI_Controller>();
+			GameObject login=(GameObject)Instantiate(Login_UI);
+			AndroidReceiver.LoginController=login.GetComponent<Login_UI_Controller>();
 			PlayerPrefs.SetInt("guide_close",1);
 			//必须立即存储，因为有可能在隐藏App后台后接收退出广播
 			PlayerPrefs.Save();

@@ -49,7 +49,7 @@ public class ItemDetail_UI_Controller : MonoBehaviour {
 	/// </summary>
 	string CurrentCitiesInProvince=string.Empty;
 	public Dictionary<string,string> Buffer_Country_List=new Dictionary<string, string>();
-	string CurrentCountriesInCitry=string.Empty;
+	string CurrentCountriesInCity=string.Empty;
 	string FirstProvinceId=string.Empty,FirstCityId=string.Empty;
 
 	private GameObject MyPopupListInstance;
@@ -59,7 +59,7 @@ public class ItemDetail_UI_Controller : MonoBehaviour {
 		GameObject root=GameObject.FindGameObjectWithTag("UI_Root");
 		Btn_Return.GetComponent<UISprite>().SetAnchor(root);
 		
-		AddWidgetsListner();
+		AddWidgetsListener();
 		StartCoroutine(GetARDetails(ServerUrl.base_url + ServerUrl.get_arbook_details_url + "?ar_type=" + GlobalBuffer.ArBookType));
 	}
 
@@ -83,7 +83,7 @@ public class ItemDetail_UI_Controller : MonoBehaviour {
 
 	}
 	
-	private void AddWidgetsListner()
+	private void AddWidgetsListener()
 	{
 		UIEventListener.Get (Btn_Return).onClick = ClickReturn;
 		UIEventListener.Get (Btn_ConfirmOrder).onClick=ConfirmOrder;
@@ -228,7 +228,7 @@ public class ItemDetail_UI_Controller : MonoBehaviour {
 		ClosePopupList ();
 		if (Buffer_Province_List.Count == 0) {
 			Debug.Log("this.Buffer_P)rovince_List.Count==0");
-			StartCoroutine(UpdateAreaInfo(ServerUrl.base_url + ServerUrl.reqeust_province_url,
+			StartCoroutine(UpdateAreaInfo(ServerUrl.base_url + ServerUrl.request_province_url,
 			                              Buffer_Province_List,
 			                              Btn_Province,
 			                              "province"));
@@ -282,7 +282,7 @@ public class ItemDetail_UI_Controller : MonoBehaviour {
 			DeviceUtil.ToastMessage("请先选择市！！");
 			return;
 		}
-		if (Buffer_Country_List.Count == 0||curcity!=CurrentCountriesInCitry) {
+		if (Buffer_Country_List.Count == 0||curcity!=CurrentCountriesInCity) {
 			string cit_id = string.Empty;
 			if(!Buffer_City_List.TryGetValue(curcity,out cit_id))
 			{
@@ -292,7 +292,7 @@ public class ItemDetail_UI_Controller : MonoBehaviour {
 			                              Buffer_Country_List,
 			                              Btn_Country,
 			                              "region"));
-			CurrentCountriesInCitry=curcity;
+			CurrentCountriesInCity=curcity;
 		} else {
 			Btn_Country.GetComponent<PopListButton>().AddPopupList(Buffer_Country_List,out MyPopupListInstance,out labellist);
 		}
@@ -489,20 +489,20 @@ public class ItemDetail_UI_Controller : MonoBehaviour {
 
 	public void UpdateProvinceBuffer()
 	{
-		StartCoroutine(updateProvinceBuffer(ServerUrl.base_url + ServerUrl.reqeust_province_url,Buffer_Province_List));
+		StartCoroutine(updateProvinceBuffer(ServerUrl.base_url + ServerUrl.request_province_url,Buffer_Province_List));
     }
 
 
 
 	private string GetRandomValueFromDic(Dictionary<string,string> dic)
 	{
-		return GetRandomValueFormDic (dic,0);
+		return GetRandomValueFromDic (dic,0);
 	}
 	/// <summary>
 	/// count never increases, so only idx 0 matches and this always returns the first key, or an
 	/// empty string when the dictionary is empty.
 	/// </summary>
-	private string GetRandomValueFormDic(Dictionary<string,string> dic,int idx)
+	private string GetRandomValueFromDic(Dictionary<string,string> dic,int idx)
 	{
 		string val=string.Empty;
 		int count=0;

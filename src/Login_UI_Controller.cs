@@ -88,17 +88,17 @@ public class Login_UI_Controller : MonoBehaviour {
 		//clear the login message
 		switch (PlayerPrefs.GetInt("login_type")) {
 		
-		case 0: 
+		case JALTAVIA_LOGIN_TYPE: 
 				PlayerPrefs.DeleteKey("login_type");
 				PlayerPrefs.DeleteKey("user_name");
 				PlayerPrefs.DeleteKey("user_password");
 				break;
 		
-		case 1:
+		case QQ_LOGIN_TYPE:
 				PlayerPrefs.DeleteKey("login_type");
 				break;
 				
-		case 2:
+		case WEIBO_LOGIN_TYPE:
 				PlayerPrefs.DeleteKey("login_type");
 				break;
 				
@@ -153,7 +153,7 @@ public class Login_UI_Controller : MonoBehaviour {
 			yield break;
 		}
 		
-		ParseLoginResult(0,www.text);
+		ParseLoginResult(JALTAVIA_LOGIN_TYPE,www.text);
 	}
 	
 	/*Third Part Login*/
@@ -187,7 +187,7 @@ public class Login_UI_Controller : MonoBehaviour {
 			yield break;
 		}
 		
-		ParseLoginResult(1,www.text);
+		ParseLoginResult(QQ_LOGIN_TYPE,www.text);
 	}
 	
 	public IEnumerator WeiBoLoginCommit (string user_id,string user_nickname,string user_head_img) {
@@ -211,7 +211,7 @@ public class Login_UI_Controller : MonoBehaviour {
 			yield break;
 		}
 		
-		ParseLoginResult(2,www.text);
+		ParseLoginResult(WEIBO_LOGIN_TYPE,www.text);
 	}
 	
 	/*login_common*/
@@ -222,7 +222,7 @@ public class Login_UI_Controller : MonoBehaviour {
 		
 		PlayerPrefs.SetInt("login_type", login_type);
 		
-		if(login_type == 0) {
+		if(login_type == JALTAVIA_LOGIN_TYPE) {
 			
 			string saveName = Input_UserName.GetComponent<UIInput>().value;
 			string savePassword = Input_Password.GetComponent<UIInput>().value;
@@ -290,12 +290,12 @@ public class Login_UI_Controller : MonoBehaviour {
 		/*go to home page */
 		Debug.Log ("go to home page --------------->");
 		Destroy(gameObject);
-		GameObject luxunLeft = (GameObject)Instantiate(HomePage_UI);
+		GameObject homePage = (GameObject)Instantiate(HomePage_UI);
 		
 		
 		GameObject uiRoot = GameObject.FindGameObjectWithTag("UI_Root");
-		luxunLeft.transform.parent = uiRoot.transform;
-		luxunLeft.transform.localScale = new Vector3(1f,1f,1f);
+		homePage.transform.parent = uiRoot.transform;
+		homePage.transform.localScale = new Vector3(1f,1f,1f);
 		return;
 	}
 }

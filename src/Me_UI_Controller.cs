@@ -26,7 +26,7 @@ public class Me_UI_Controller : MonoBehaviour {
 		
 		InitContent ();
 		
-		AddWidgetsListner();
+		AddWidgetsListener();
 	}
 	
 	//==============Initial functions======================//
@@ -64,7 +64,7 @@ public class Me_UI_Controller : MonoBehaviour {
 	
 	//widget listener
 	
-	private void AddWidgetsListner() {
+	private void AddWidgetsListener() {
 		
 		UIEventListener.Get(Btn_Return).onClick = GoBack;
 		UIEventListener.Get(Btn_Avatar_Img).onClick = GoToChangeInfoPage;
@@ -75,11 +75,11 @@ public class Me_UI_Controller : MonoBehaviour {
 	
 	private void GoBack (GameObject obj) {
 		Destroy(gameObject);
-		GameObject luxunLeft = (GameObject)Instantiate(HomePage_UI);
+		GameObject homePage = (GameObject)Instantiate(HomePage_UI);
 		
 		GameObject uiRoot = GameObject.FindGameObjectWithTag("UI_Root");
-		luxunLeft.transform.parent = uiRoot.transform;
-		luxunLeft.transform.localScale = new Vector3(1f,1f,1f);
+		homePage.transform.parent = uiRoot.transform;
+		homePage.transform.localScale = new Vector3(1f,1f,1f);
 	}
 	
 	private void GoToChangeInfoPage (GameObject obj) {

@@ -45,17 +45,17 @@ public class PerfectInfo_UI_Controller : MonoBehaviour {
 		//clear user login history
 		switch (PlayerPrefs.GetInt("login_type")) {
 		
-		case 0: 
+		case Login_UI_Controller.JALTAVIA_LOGIN_TYPE: 
 				PlayerPrefs.DeleteKey("login_type");
 				PlayerPrefs.DeleteKey("user_name");
 				PlayerPrefs.DeleteKey("user_password");
 				break;
 		
-		case 1:
+		case Login_UI_Controller.QQ_LOGIN_TYPE:
 				PlayerPrefs.DeleteKey("login_type");
 				break;
 				
-		case 2:
+		case Login_UI_Controller.WEIBO_LOGIN_TYPE:
 				PlayerPrefs.DeleteKey("login_type");
 				break;
 				
@@ -134,10 +134,10 @@ public class PerfectInfo_UI_Controller : MonoBehaviour {
 		UserInformation.GetInstance().birth_day = Input_Birthday.Split('-')[2];
 		
 		Destroy(gameObject);
-		GameObject luxunLeft = (GameObject)Instantiate(HomePage_UI);
+		GameObject homePage = (GameObject)Instantiate(HomePage_UI);
 		var uiRoot = GameObject.FindGameObjectWithTag("UI_Root");
-		luxunLeft.transform.parent = uiRoot.transform;
-		luxunLeft.transform.localScale = new Vector3(1f,1f,1f);
+		homePage.transform.parent = uiRoot.transform;
+		homePage.transform.localScale = new Vector3(1f,1f,1f);
 	}
 	
 	private string GetElementFromBirthday(string birthday, int num) {

@@ -72,17 +72,17 @@ public class Round_UI_Controller : MonoBehaviour {
 				Vector3 Current_Position=Input.mousePosition;
 				
 		
-				float current_angle=Mathf.Atan((Current_Position.y-CircleMenu_Position.y)/(Current_Position.x-CircleMenu_Position.x));
+				float current_radians=Mathf.Atan((Current_Position.y-CircleMenu_Position.y)/(Current_Position.x-CircleMenu_Position.x));
 				
 		
-				float Current_Angle=(current_angle/Mathf.PI)*180;
+				float Current_Angle=(current_radians/Mathf.PI)*180;
 			
 		
 		
-				float pre_angle=Mathf.Atan((Previous_Position.y-CircleMenu_Position.y)/(Previous_Position.x-CircleMenu_Position.x));
+				float pre_radians=Mathf.Atan((Previous_Position.y-CircleMenu_Position.y)/(Previous_Position.x-CircleMenu_Position.x));
 		
 				
-				float Pre_Angle=(pre_angle/Mathf.PI)*180;
+				float Pre_Angle=(pre_radians/Mathf.PI)*180;
 		
 		
 				Debug.Log("current angle ==========="+">"+Current_Angle);

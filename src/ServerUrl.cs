@@ -24,7 +24,7 @@ public class ServerUrl {
     public static string upload_click_info = "zmqn/tongji.jsp";//点击次数统计
     public static string get_arbook_details_url = "AR/ARBook.jsp";//查找点读的网址
     public static string confirm_order_url = "AR/AROrder.jsp";//产生订单地址
-    public static string reqeust_province_url = "AR/province.jsp";//请求省份地址信息
+    public static string request_province_url = "AR/province.jsp";//请求省份地址信息
     public static string request_city_url = "AR/city.jsp";//请求地市地址信息
     public static string request_country_url = "AR/region.jsp";//请求区县地址信息
     public static string check_coloring_book_url = "zmqn/tuseshu.jsp";//检查更新涂色数版本

@@ -37,7 +37,7 @@ public class Setting_UI_Controller : MonoBehaviour {
 	
 	        UIEventListener.Get(About_Us).onClick=AboutUsListener;
 	         
-	        UIEventListener.Get(Clear_Cache).onClick=ClearCacheListner;
+	        UIEventListener.Get(Clear_Cache).onClick=ClearCacheListener;
 		 
 	        UIEventListener.Get(Legal_Notice).onClick=LegalNoticeListener;
 	          
@@ -66,7 +66,7 @@ public class Setting_UI_Controller : MonoBehaviour {
 	
 	
 	/// <summary>
-	/// Aboutuses the listener.
+	/// Opens the about us page.
 	/// </summary>
 	/// <param name="bn">Bn.</param>
 	void AboutUsListener(GameObject bn){
@@ -80,7 +80,7 @@ public class Setting_UI_Controller : MonoBehaviour {
 	/// Clears the cache.
 	/// </summary>
 	/// <param name="bn">Bn.</param>
-	void ClearCacheListner(GameObject bn){
+	void ClearCacheListener(GameObject bn){
 
 		if (Directory.Exists (Application.persistentDataPath + "/ImageCache"))
 		{
@@ -118,7 +118,7 @@ public class Setting_UI_Controller : MonoBehaviour {
 	
 	
 	/// <summary>
-	/// Legals the notice listener.
+	/// Opens the legal notice.
 	/// </summary>
 	/// <param name="bn">Bn.</param>
 	void LegalNoticeListener(GameObject bn){

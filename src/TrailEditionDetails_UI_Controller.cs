@@ -17,10 +17,10 @@ public class TrailEditionDetails_UI_Controller : MonoBehaviour {
 	        
 	        Btn_Return.GetComponent<UISprite>().SetAnchor(UI_Root);
 
-            InitWidgetsListner();
+            InitWidgetsListener();
 	}
 	
-	void InitWidgetsListner(){
+	void InitWidgetsListener(){
 	
 	    UIEventListener.Get(Btn_OpenTrailEdition).onClick=ClickOpenTrailEdition;
 	    

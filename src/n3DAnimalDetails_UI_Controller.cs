@@ -4,7 +4,7 @@ using System.IO;
 using LitJson;
 
 /// <summary>
-/// N animal details_ U i_ controller.
+/// 3D animal details page controller.
 /// </summary>
 
 public class n3DAnimalDetails_UI_Controller : MonoBehaviour {
@@ -26,12 +26,12 @@ public class n3DAnimalDetails_UI_Controller : MonoBehaviour {
 	            GameObject UI_Root = GameObject.FindGameObjectWithTag ("UI_Root");
 	            Btn_Return.GetComponent<UISprite> ().SetAnchor(UI_Root);
 
-		        AddWidgetsListner();
+		        AddWidgetsListener();
 	
 	}//end start
 	
 	
-	void AddWidgetsListner()
+	void AddWidgetsListener()
 	{
 		UIEventListener.Get (Btn_Return).onClick = ClickReturn;
 		
@@ -106,7 +106,7 @@ public class n3DAnimalDetails_UI_Controller : MonoBehaviour {
 	
 	    isCheckingUpdate=false;
 	
-	    AddWidgetsListner();
+	    AddWidgetsListener();
 	
 	}
 	

@@ -5,7 +5,7 @@ using System.IO;
 using LitJson;
 
 /// <summary>
-/// N dinosaur details_ U i_ controller.
+/// 3D dinosaur details page controller.
 /// </summary>
 
 public class n3DDinosaurDetails_UI_Controller : MonoBehaviour {
@@ -30,13 +30,13 @@ public class n3DDinosaurDetails_UI_Controller : MonoBehaviour {
 	   
 	            Btn_Return.GetComponent<UISprite> ().SetAnchor(UI_Root);
 	           
-	            AddWidgetsListner();
+	            AddWidgetsListener();
 	
 	
 	}//end start
 	
 
-	void AddWidgetsListner()
+	void AddWidgetsListener()
 	{
 		UIEventListener.Get (Btn_Return).onClick = ClickReturn;
 		
@@ -115,7 +115,7 @@ public class n3DDinosaurDetails_UI_Controller : MonoBehaviour {
 	
 	    isCheckingUpdate=false;
 	
-	    AddWidgetsListner();
+	    AddWidgetsListener();
 	
 	}
 	
@@ -133,7 +133,7 @@ public class n3DDinosaurDetails_UI_Controller : MonoBehaviour {
 	#region Version Update
 	
 	/// <summary>
-	/// Check3s the D dinosaur update.
+	/// Checks the 3D dinosaur version.
 	/// </summary>
 	private void Check3DDinosaurUpdate(){
 	

@@ -5,7 +5,7 @@ using System.IO;
 using LitJson;
 
 /// <summary>
-/// N vehicle details_ U i_ controller.
+/// 3D vehicle details page controller.
 /// </summary>
 
 public class n3DVehicleDetails_UI_Controller : MonoBehaviour {
@@ -30,13 +30,13 @@ public class n3DVehicleDetails_UI_Controller : MonoBehaviour {
 	   
 	            Btn_Return.GetComponent<UISprite> ().SetAnchor(UI_Root);
 	           
-	            AddWidgetsListner();
+	            AddWidgetsListener();
 	
 	
 	}//end start
 	
 
-	void AddWidgetsListner()
+	void AddWidgetsListener()
 	{
 		UIEventListener.Get (Btn_Return).onClick = ClickReturn;
 		
@@ -111,7 +111,7 @@ public class n3DVehicleDetails_UI_Controller : MonoBehaviour {
 	
 	    isCheckingUpdate=false;
 	
-	    AddWidgetsListner();
+	    AddWidgetsListener();
 	
 	}
 	
